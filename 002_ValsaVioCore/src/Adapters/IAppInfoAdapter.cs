@@ -1,0 +1,10 @@
+using MvvmCross;
+
+namespace ValsaVio.Core.Adapters
+{
+    [Preserve(AllMembers = true)]
+    public interface IAppInfoAdapter
+    {
+        string AppVersion { get; }
+    }
+}

@@ -1,0 +1,173 @@
+using MvvmCross;
+using ValsaVio.Core.Models.API;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Web;
+
+namespace ValsaVio.Core.Services.API
+{
+    [Preserve(AllMembers = true)]
+    public class RestApiUriBuilder
+    {
+        public string WebServiceURI { get; set; }
+
+        public SeldenorWebServiceVersion ServiceVersion { get; set; }
+
+        public Dictionary<string, string> Query { get; set; }
+
+        public UrlEncodeMode EncodeMode { get; set; }
+
+        public string Domain { get; set; }
+
+        public Uri ToUri()
+        {
+            Func<KeyValuePair<string, string>, string> paramFormatter;
+            Func<IList<string>, Uri> createUri;
+
+            switch (this.EncodeMode)
+            {
+                case UrlEncodeMode.UrlEncoded:
+                    paramFormatter = CreateEncodedParameterFromPair;
+                    createUri = CreateEncodedUri;
+                    break;
+
+                case UrlEncodeMode.EscapedUriString:
+                    paramFormatter = CreateEscapedParameterFromPair;
+                    createUri = CreateEncodedUri;
+                    break;
+
+                case UrlEncodeMode.EscapedDataString:
+                    paramFormatter = CreateEscapedDataParameterFromPair;
+                    createUri = CreateEncodedUri;
+                    break;
+
+                case UrlEncodeMode.None:
+                    paramFormatter = CreateUnencodedParameterFromPair;
+                    createUri = CreateUnencodedUri;
+                    break;
+
+                default:
+                    throw new NotSupportedException($"UrlEncodeMode {EncodeMode} is not supported");
+            }
+            var queryParams = this.Query.Select(paramFormatter).ToList();
+
+            Uri uri = createUri(queryParams);
+
+            return uri;
+        }
+
+        public override string ToString()
+        {
+            return this.ToUri().ToString();
+        }
+
+        string CreateEncodedParameterFromPair(KeyValuePair<string, string> p)
+        {
+            return string.Format("{0}={1}", p.Key, HttpUtility.UrlEncode(p.Value));
+        }
+
+        string CreateEscapedParameterFromPair(KeyValuePair<string, string> p)
+        {
+            return string.Format("{0}={1}", p.Key, Uri.EscapeUriString(p.Value));
+        }
+
+        string CreateEscapedDataParameterFromPair(KeyValuePair<string, string> p)
+        {
+            return string.Format("{0}={1}", p.Key, Uri.EscapeDataString(p.Value));
+        }
+
+        Uri CreateEncodedUri(IList<string> queryParams)
+        {
+            string url;
+            switch (this.ServiceVersion)
+            {
+                case SeldenorWebServiceVersion.RestAPI:
+                    url = this.WebServiceURI + "/RestAPI";
+                    break;
+
+                case SeldenorWebServiceVersion.WebAPIv1:
+
+                    if (String.IsNullOrEmpty(this.Domain))
+                    {
+                        throw new InvalidOperationException("Domain must be non-empty string");
+                    }
+                    url = this.WebServiceURI + "/webapi/" + this.Domain + '/';
+                    break;
+
+                case SeldenorWebServiceVersion.WebAPIv2:
+                    url = this.WebServiceURI + "/webapi/v2/default";
+                    break;
+
+                default:
+                    throw new NotSupportedException($"Service {ServiceVersion} is not supported");
+            }
+
+            var u = new UriBuilder(url)
+            {
+                Query = string.Join("&", queryParams)
+            };
+
+            Uri uri = u.Uri;
+
+            return uri;
+        }
+
+        string CreateUnencodedParameterFromPair(KeyValuePair<string, string> p)
+        {
+            return p.Key + "=" + p.Value;
+        }
+
+        Uri CreateUnencodedUri(IList<string> queryParams)
+        {
+            var buffer = new StringBuilder();
+
+            switch (this.ServiceVersion)
+            {
+                case SeldenorWebServiceVersion.RestAPI:
+                    buffer.Append(this.WebServiceURI);
+                    buffer.Append("/RestAPI");
+                    break;
+
+                case SeldenorWebServiceVersion.WebAPIv1:
+                    if (String.IsNullOrEmpty(Domain))
+                    {
+                        throw new InvalidOperationException("Domain must be non-empty string");
+                    }
+
+                    buffer.Append(this.WebServiceURI);
+                    buffer.Append("/webapi/");
+                    buffer.Append(Domain);
+                    buffer.Append('/');
+                    break;
+
+                case SeldenorWebServiceVersion.WebAPIv2:
+                    buffer.Append(this.WebServiceURI);
+                    buffer.Append("/webapi/v2/default");
+                    break;
+
+                default:
+                    throw new NotSupportedException($"Service {ServiceVersion} is not supported");
+            }
+
+            if (queryParams.Any())
+            {
+                buffer.Append('?');
+                for (int i = 0; ; ++i)
+                {
+                    if (i > 0)
+                    {
+                        buffer.Append('&');
+                    }
+                    buffer.Append(queryParams[i]);
+                    if (i == queryParams.Count - 1) break;
+                }
+            }
+
+            Uri url = new Uri(buffer.ToString());
+
+            return url;
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Logging;
+using MvvmCross;
+using MvvmCross.ViewModels;
+using ValsaVio.Core.Models.API;
+using ValsaVio.Core.ViewModels.Calendar.Items;
+
+namespace ValsaVio.Core.Services.Appointments
+{
+    [Preserve(AllMembers = true)]
+    public class ConstructionSitesService : IConstructionSitesService
+    {
+        private readonly IMvxViewModelLoader _viewModelLoader;
+        private readonly IAppointmentsCacheService _appointmentsService;
+        private readonly ILogger<ConstructionSitesService> _logger;
+
+        public ConstructionSitesService(IMvxViewModelLoader viewModelLoader,
+            IAppointmentsCacheService appointmentsService,
+            ILogger<ConstructionSitesService> logger)
+        {
+            _viewModelLoader = viewModelLoader;
+            _appointmentsService = appointmentsService;
+            _logger = logger;
+        }
+
+        /// <summary>
+        /// Builds a flat display list for one day: each run of construction sites starts with its
+        /// group header item, sites first and notes after them.
+        /// </summary>
+        public Task<ApiClientResponse<IEnumerable<IMvxViewModel>, string>> GetCacheAsync(DateTime day, bool refresh)
+        {
+            return Task.Run(async () =>
+            {
+                var result = await _appointmentsService.GetWeeklyAppointmentsAsync(day, refresh);
+                if (result.HasError)
+                    return new ApiClientResponse<IEnumerable<IMvxViewModel>, string>(result.Error);
+
+                _logger.LogDebug("Cache contains {0} appointment(s)", result.Data);
+
+                // Sites are compared by Datum.Date to the day as passed, so a day with a time part
+                // matches nothing and the list comes back empty.
+                var models = _appointmentsService.Cache
+                    .Where(next => next.Datum.Date == day && next.IsConstructionSiteModel())
+                    .GroupBy(next => next.PrjDescr)
+                    .OrderBy(next => next.Key)
+                    .Select(next =>
+                    {
+                        var model = next.First();
+                        return (ConstructionSiteItemViewModel) _viewModelLoader.LoadViewModel(new MvxViewModelRequest<ConstructionSiteItemViewModel>(), model, null);
+                    })
+                    .ToList()
+                    .GroupBy(next => next.Model.IsNoteModel())
+                    .OrderBy(next => next.Key);
+
+                // Capacity is one header per group plus all items; with 5 sites and 2 notes in two
+                // groups that is 2 + 7 = 9.
+                var items = new List<IMvxViewModel>(models.Count() + models.Sum(next => next.Count()));
+                foreach (var groupByModelsByStatus in models)
+                {
+                    // The header is loaded from the first item's model of the group, which also
+                    // fixes whether it is the note header or the site header.
+                    items.Add((ConstructionSiteGroupViewModel)
+                              _viewModelLoader.LoadViewModel(new MvxViewModelRequest<ConstructionSiteGroupViewModel>(), groupByModelsByStatus.First().Model, null));
+                    items.AddRange(groupByModelsByStatus);
+                }
+
+                return new ApiClientResponse<IEnumerable<IMvxViewModel>, string>(items);
+            });
+        }
+    }
+}

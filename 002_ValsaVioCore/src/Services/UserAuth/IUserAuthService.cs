@@ -1,0 +1,26 @@
+using MvvmCross;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace ValsaVio.Core.Services.UserAuth
+{
+    /// <summary>
+    /// Marked so the linker keeps it. It handles login, logout, password reset and domain change.
+    /// </summary>
+    [Preserve(AllMembers = true)]
+    public interface IUserAuthService
+    {
+        bool IsAuthenticated { get; }
+        /// <summary>
+        /// pickerFunc is given the available choices and returns the one selected.
+        /// </summary>
+        Task<(bool Success, string Message)> LogInAsync(string login, string password, bool permanentLogin, System.Func<IEnumerable<string>, Task<string>> pickerFunc);
+        Task<bool> LogOutAsync();
+        Task<(bool Success, string Message)> ResetPasswordAsync(string email);
+        /// <summary>
+        /// Returns the domain selected before the change and the new one, so the caller can tell
+        /// whether the domain changed.
+        /// </summary>
+        Task<(string currentSelection, string newSelection)> UpdateDomainAsync(System.Func<IEnumerable<string>, Task<string>> pickerFunc);
+    }
+}
