@@ -1,7 +1,6 @@
 using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.IoC;
-using MvvmCross.PresentationHints;
 using MvvmCross.Presenters;
 using MvvmCross.Presenters.Attributes;
 using MvvmCross.Navigation;

@@ -118,7 +118,7 @@ namespace ValsaVio.Core.ViewModels
         /// </summary>
         public override Task Initialize()
         {
-            if (OSType is OSType.Ios && !_isPostInitialized)
+            if (OSType is OSType.iOS && !_isPostInitialized)
             {
                 _isPostInitialized = true;
                 PostInitialize().DiscardTask();

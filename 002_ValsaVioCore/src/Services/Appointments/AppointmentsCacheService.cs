@@ -92,7 +92,7 @@ namespace ValsaVio.Core.Services.Appointments
 
                 // Any status other than OK becomes an error response carrying the service's status
                 // message.
-                return getAppointmentsResponse.StatusCode != ClientStatusCode.OK
+                return getAppointmentsResponse.StatusCode != ApiStatusCode.OK
                     ? new ApiClientResponse<IList<AppointmentModel>, string>(getAppointmentsResponse.StatusMessage)
                     : new ApiClientResponse<IList<AppointmentModel>, string>((IList<AppointmentModel>)getAppointmentsResponse.Appointments);
             }
@@ -117,9 +117,10 @@ namespace ValsaVio.Core.Services.Appointments
 
         public int GetKeyForWeek(DateTime date)
         {
-            // Combines the year and the culture's week number. For example, year 2000, week 7
-            // gives 200007.
-            return date.Year * 100 + _calendar.GetWeekOfYear(date, _dateTimeFormat.CalendarWeekRule, _dateTimeFormat.FirstDayOfWeek);
+            // The week's first day as yyyyMMdd, computed as LoadWeeklyAppointmentsAsync does, so a
+            // week spanning New Year has one key: Mon 28.12.2026 and Fri 01.01.2027 give 20261228.
+            DateTime from = date.StartOfWeek(_localeAdapter.CurrentCultureInfo.DateTimeFormat.FirstDayOfWeek);
+            return from.Year * 10000 + from.Month * 100 + from.Day;
         }
 
         public async Task<ApiClientResponse<int, string>> GetWeeklyAppointmentsAsync(DateTime date, bool invalidate)

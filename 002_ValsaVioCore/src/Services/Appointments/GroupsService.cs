@@ -6,7 +6,7 @@ using Microsoft.Extensions.Logging;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using ValsaVio.Core.Models.API;
-using ValsaVio.Core.Models.API.AppointmentsResponseModel;
+using static ValsaVio.Core.Models.API.AppointmentsResponseModel;
 using ValsaVio.Core.ViewModels.Calendar.Items;
 
 namespace ValsaVio.Core.Services.Appointments

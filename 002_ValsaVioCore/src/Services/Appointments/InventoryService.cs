@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using MvvmCross.ViewModels;
 using MvvmCross;
-using ValsaVio.Core.Models.API.AppointmentsResponseModel;
+using static ValsaVio.Core.Models.API.AppointmentsResponseModel;
 using ValsaVio.Core.ViewModels.Calendar.Items;
 using System.Collections.Generic;
 using ValsaVio.Core.Models.API;

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Essential.Interfaces;
 using Microsoft.Extensions.Logging;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Navigation.EventArguments;
 using MvvmCross.ViewModels;
 using ValsaVio.Core.Models.API;
-using ValsaVio.Core.Models.API.AppointmentsResponseModel;
+using static ValsaVio.Core.Models.API.AppointmentsResponseModel;
 using ValsaVio.Core.ViewModels.Calendar;
 using ValsaVio.Core.ViewModels.Calendar.Items;
 

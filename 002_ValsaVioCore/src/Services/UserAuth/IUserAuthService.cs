@@ -14,13 +14,13 @@ namespace ValsaVio.Core.Services.UserAuth
         /// <summary>
         /// pickerFunc is given the available choices and returns the one selected.
         /// </summary>
-        Task<(bool Success, string Message)> LogInAsync(string login, string password, bool permanentLogin, System.Func<IEnumerable<string>, Task<string>> pickerFunc);
+        Task<(bool IsUserLoggedIn, string ErrorMessage)> LogInAsync(string login, string password, bool permanentLogin, System.Func<IEnumerable<string>, Task<string>> pickerFunc);
         Task<bool> LogOutAsync();
-        Task<(bool Success, string Message)> ResetPasswordAsync(string email);
+        Task<(bool IsSuccess, string ErrorMessage)> ResetPasswordAsync(string email);
         /// <summary>
         /// Returns the domain selected before the change and the new one, so the caller can tell
         /// whether the domain changed.
         /// </summary>
-        Task<(string currentSelection, string newSelection)> UpdateDomainAsync(System.Func<IEnumerable<string>, Task<string>> pickerFunc);
+        Task<(string Domain, string Error)> UpdateDomainAsync(System.Func<IEnumerable<string>, Task<string>> pickerFunc);
     }
 }

@@ -199,7 +199,7 @@ namespace ValsaVio.Core.Services.UserAuth
         #region Domain
 
         /// <inheritdoc />
-        public async Task<(string SelectedDomain, string ErrorMessage)> UpdateDomainAsync(Func<IEnumerable<string>, Task<string>> pickerFunc)
+        public async Task<(string Domain, string Error)> UpdateDomainAsync(Func<IEnumerable<string>, Task<string>> pickerFunc)
         {
             var domains = _settingsAdapter.Domains;
             var selected = await pickerFunc(domains);

@@ -12,7 +12,7 @@ using MvvmCross.ViewModels;
 using ValsaVio.Core.Adapters;
 using ValsaVio.Core.Helpers;
 using ValsaVio.Core.Models.API;
-using ValsaVio.Core.Models.API.AppointmentsResponseModel;
+using static ValsaVio.Core.Models.API.AppointmentsResponseModel;
 using ValsaVio.Core.Models.Base;
 using ValsaVio.Core.Services.Appointments;
 using ValsaVio.Core.ViewModels.Calendar.Details;

@@ -8,7 +8,7 @@ using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using ValsaVio.Core.Adapters;
 using ValsaVio.Core.Models.API;
-using ValsaVio.Core.Models.API.AppointmentsResponseModel;
+using static ValsaVio.Core.Models.API.AppointmentsResponseModel;
 using ValsaVio.Core.Services.Appointments;
 
 namespace ValsaVio.Core.ViewModels.Calendar
@@ -37,7 +37,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
             {
                 // On iOS, date changes arriving within one second of Prepare are rejected and the
                 // current date is re-raised, so the view reverts to the prepared date.
-                if (DeviceInfoAdapter.OSInfo.Type == Essential.OperatingSystemType.iOS && _viewModelCreatedAt.HasValue)
+                if (DeviceInfoAdapter.OSInfo.Type == Models.Device.OSType.iOS && _viewModelCreatedAt.HasValue)
                 {
                     if ((DateTime.Now - _viewModelCreatedAt.Value) < TimeSpan.FromMilliseconds(1000))
                     {

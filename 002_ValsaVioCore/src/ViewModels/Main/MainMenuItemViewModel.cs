@@ -106,7 +106,7 @@ namespace ValsaVio.Core.ViewModels.Main
 
                 // On Android the icon and title are re-announced on every selection change, even
                 // when the value is unchanged, so the menu cell redraws.
-                if (OSType == OSTypes.Android)
+                if (OSType == Models.Device.OSType.Android)
                 {
                     RaisePropertiesChanged("Icon", "Title");
 

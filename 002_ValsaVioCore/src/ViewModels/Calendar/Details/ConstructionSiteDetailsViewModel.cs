@@ -7,7 +7,7 @@ using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using ValsaVio.Core.Adapters;
 using ValsaVio.Core.Models.API;
-using ValsaVio.Core.Models.API.AppointmentsResponseModel;
+using static ValsaVio.Core.Models.API.AppointmentsResponseModel;
 using ValsaVio.Core.Services.Appointments;
 using ValsaVio.Core.ViewModels.Calendar.Items;
 

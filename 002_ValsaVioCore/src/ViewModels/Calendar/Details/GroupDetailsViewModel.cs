@@ -5,7 +5,7 @@ using MvvmCross;
 using MvvmCross.Navigation;
 using ValsaVio.Core.Adapters;
 using ValsaVio.Core.Models.API;
-using ValsaVio.Core.Models.API.AppointmentsResponseModel;
+using static ValsaVio.Core.Models.API.AppointmentsResponseModel;
 using ValsaVio.Core.Services.Appointments;
 using ValsaVio.Core.ViewModels.Calendar.Items;
 
