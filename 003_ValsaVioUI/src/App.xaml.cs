@@ -1,13 +1,17 @@
 using System.Collections.Generic;
+using System.Linq;
 using MvvmCross;
 using MvvmCross.Forms.Core;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Rg.Plugins.Popup.Services;
 
 using ValsaVio.UI.Views;
 using ValsaVio.Core.Services.UserAuth;
 using ValsaVio.UI.Helpers;
 using ValsaVio.Core.Services.API;
+
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 
 namespace ValsaVio.UI
 {
@@ -62,6 +66,43 @@ namespace ValsaVio.UI
             {
                 page.OnResume();
             }
+        }
+
+        /// <summary>
+        /// The pages of type TPage now shown: the main page and the pages it holds, then the
+        /// popups over it, bottom first. The list is taken at once, so the callers may navigate.
+        /// </summary>
+        public IEnumerable<TPage> FindShownPages<TPage>()
+        {
+            return FindShownPages<TPage>(MainPage)
+                .Concat(PopupNavigation.Instance.PopupStack.SelectMany(FindShownPages<TPage>))
+                .ToList();
+        }
+
+        /// <summary>
+        /// The page itself when it is a TPage, then those of its flyout and detail, or of its
+        /// navigation stack. A null page has none.
+        /// </summary>
+        public IEnumerable<TPage> FindShownPages<TPage>(Page page)
+        {
+            var shownPages = new List<TPage>();
+            if (page is TPage match)
+            {
+                shownPages.Add(match);
+            }
+
+            switch (page)
+            {
+                case FlyoutPage flyoutPage:
+                    shownPages.AddRange(FindShownPages<TPage>(flyoutPage.Flyout));
+                    shownPages.AddRange(FindShownPages<TPage>(flyoutPage.Detail));
+                    break;
+                case NavigationPage navigationPage:
+                    shownPages.AddRange(FindInNavigationStack<TPage>(navigationPage));
+                    break;
+            }
+
+            return shownPages;
         }
 
         /// <summary>

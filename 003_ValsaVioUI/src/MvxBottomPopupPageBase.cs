@@ -33,7 +33,7 @@ namespace ValsaVio.UI
         {
             // The resource must exist and be boxed as a double, or this cast throws while the page
             // is being built.
-            _toolbarHeight = (double)Application.Current.Resources["sizeButtonIcon"];
+            _toolbarHeight = (double)Application.Current.Resources["SizeButtonIcon"];
         }
 
         protected override void OnSizeAllocated(double width, double height)

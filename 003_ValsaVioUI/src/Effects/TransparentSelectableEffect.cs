@@ -15,5 +15,7 @@ namespace ValsaVio.UI.Effects
         }
 
         public bool IsBorderless { get; set; }
+
+        public Color Color { get; set; }
     }
 }

@@ -8,6 +8,10 @@ namespace ValsaVio.UI.ValueConverters
     [Preserve(AllMembers = true)]
     public partial class NumberToColorConverter : IValueConverter
     {
+        public Color NegativeColor { get; set; } = Color.Red;
+
+        public Color DefaultColor { get; set; } = Color.Default;
+
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Only decimal, double and float are tested. Zero, NaN, int, null and other types give

@@ -18,22 +18,22 @@ namespace ValsaVio.UI.ValueConverters
         {
             switch (value)
             {
-                // Agenda and Day are the only supported modes; any other enum value throws, so a
+                // MultiDay and Day are the only supported modes; any other enum value throws, so a
                 // new SupportedCalendarMode needs a case here.
                 case SupportedCalendarMode mode:
                     switch (mode)
                     {
-                        case SupportedCalendarMode.Agenda:
-                            return CalendarViewMode.Nested;
+                        case SupportedCalendarMode.MultiDay:
+                            return CalendarViewMode.MultiDay;
                         case SupportedCalendarMode.Day:
-                            return CalendarViewMode.Flyout;
+                            return CalendarViewMode.Day;
                         default:
                             throw new InvalidOperationException($"{mode} mode is not supported");
                     }
-                // A null value gives the same view as Agenda, so an unset mode still renders the
+                // A null value gives the same view as MultiDay, so an unset mode still renders the
                 // calendar.
                 case null:
-                    return CalendarViewMode.Nested;
+                    return CalendarViewMode.MultiDay;
                 default:
                     throw new InvalidOperationException($"{value.GetType()} type is not supported");
             }

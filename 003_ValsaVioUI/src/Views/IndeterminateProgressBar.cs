@@ -21,7 +21,7 @@ namespace ValsaVio.UI.Views
         public static readonly BindableProperty ColorProperty = BindableProperty.Create(
             nameof(Color),
             typeof(Color),
-            typeof(InfiniteProgressBar),
+            typeof(IndeterminateProgressBar),
             Color.Default,
             BindingMode.TwoWay);
 

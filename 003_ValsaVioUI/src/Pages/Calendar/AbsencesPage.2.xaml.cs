@@ -9,29 +9,18 @@ using Telerik.XamarinForms.Input;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 using MvvmCross;
-using ValsaVio.Core.Messages;
 using MvvmCross.ViewModels;
 using System.Threading;
 using ValsaVio.Core.Models;
-using ValsaVio.Core.Models.Common;
 
 namespace ValsaVio.UI.Pages.Calendar
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [PreventMasterDetailPageGesture(true)]
-    [MvxMasterDetailPagePresentation(Position = MasterDetailPosition.Detail, WrapInNavigationPage = true, NoHistory = true)]
-    [MvvmCross.Preserve(AllMembers = true)]
     public partial class AbsencesPage : MvxContentPage<AbsencesViewModel>, IAppLifecycleObserver
     {
         RadCalendar calendar;
         BoxView boxView;
         StackLayout formNoData;
         ListView listView;
-
-        public AbsencesPage()
-        {
-            InitializeComponent();
-        }
 
         private void InitializeComponent()
         {
@@ -183,46 +172,5 @@ namespace ValsaVio.UI.Pages.Calendar
             }
             return (T)value;
         }
-
-        void Handle_ItemSelected(object sender, SelectedItemChangedEventArgs e)
-        {
-            if (this.ViewModel == null || e.SelectedItemIndex < 0)
-            {
-                return;
-            }
-            var cal = (ViewModel.SelectedItem.Details as Absence).Calendar;
-            AppCalendar calendar = new AppCalendar()
-            {
-                StartDate = cal.StartDate,
-                EffortDays = cal.EffortDays
-            };
-            var start = DateTime.SpecifyKind(cal.StartDate.DateTime, DateTimeKind.Utc);
-            AppCalendarEvent evt = new AppCalendarEvent()
-            {
-                Id = 0,
-                Summary = " ",
-                Location = string.Empty,
-                StartTime = new DateTimeOffset(start, new TimeSpan(0)),
-                EndTime = new DateTimeOffset(start.AddDays(cal.EffortDays), new TimeSpan(0)),
-                Description = "",
-                IsAllDayEvent = true,
-                Calendar = calendar
-            };
-        }
-
-        void Handle_TodayClicked(object sender, EventArgs e)
-        {
-            calendar.DisplayDate = DateTime.Today;
-        }
-
-        async System.Threading.Tasks.Task IAppLifecycleObserver.ActivatedAsync(CancellationToken ct)
-        {
-            await ((AbsencesViewModel)this.BindingContext).ActivatedAsync(ct);
-        }
-
-        async System.Threading.Tasks.Task IAppLifecycleObserver.DeactivatedAsync(CancellationToken ct)
-        {
-            await ((AbsencesViewModel)this.BindingContext).DeactivatedAsync(ct);
-        }                
     }
 }

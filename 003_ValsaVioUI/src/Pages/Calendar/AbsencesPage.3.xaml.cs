@@ -9,10 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ValsaVio.UI.Pages.Calendar
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [PreventMasterDetailPageGesture(true)]
-    [MvxMasterDetailPagePresentation(MasterDetailPosition.Detail, NoHistory = true, WrapInNavigationPage = true)]
-    [Preserve(AllMembers = true)]
     public partial class AbsencesPage : MvxContentPage<AbsencesViewModel>, IAppLifecycleObserver
     {
         /// <summary>

@@ -11,16 +11,9 @@ using MvvmCross;
 
 namespace ValsaVio.UI.Pages.Calendar
 {
-	[MvxMasterDetailPagePresentation(
-		MasterDetailPosition.Detail,
-		WrapInNavigationPage = true,
-		NoHistory = true)]
-	[PreventMasterDetailPageGesture(true)]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [Preserve(AllMembers = true)]
     public partial class AbsencesPage : MvxContentPage<AbsencesViewModel>, IAppLifecycleObserver
     {
-        private sealed partial class r
+        internal sealed partial class r
         {
             internal object LoadDataTemplate()
             {
@@ -121,13 +114,13 @@ namespace ValsaVio.UI.Pages.Calendar
                     Margin = new Thickness(6, 0, 0, 0),
                     Text = "\uF111",
                     FontSize = GetResource<double>("FontSizeSmall"),
-                    FontFamily = GetResource<string>("fontAwesome5"),
+                    FontFamily = GetResource<OnPlatform<string>>("fontAwesome5"),
                     HorizontalTextAlignment = TextAlignment.Center,
                     VerticalTextAlignment = TextAlignment.Center
                 };
                 Grid.SetColumn(statusLabel, 2);
                 statusLabel.SetBinding(Label.TextColorProperty, new Binding("StatusColor", converter: GetResource<IValueConverter>("ColorToForms")));
-                statusLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("HasStatusIcon"));
+                statusLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("HasStatusText"));
                 statusLabel.SetBinding(ExtendedLabel.TapCommandProperty, new Binding("ShowStatusCommand"));
                 // The tap passes the row's Model rather than the row view model, so the command
                 // receives the underlying absence.
@@ -141,7 +134,7 @@ namespace ValsaVio.UI.Pages.Calendar
                 {
                     Margin = new Thickness(6, 0, 0, 0),
                     Text = "\uF05A",
-                    FontFamily = GetResource<string>("fontAwesome5"),
+                    FontFamily = GetResource<OnPlatform<string>>("fontAwesome5"),
                     FontSize = GetResource<double>("FontSizeLarge"),
                     HorizontalOptions = LayoutOptions.End,
                     HorizontalTextAlignment = TextAlignment.Center,
@@ -162,7 +155,7 @@ namespace ValsaVio.UI.Pages.Calendar
                 var typeLabel = new Label
                 {
                     Margin = new Thickness(6, 0, 0, 0),
-                    FontFamily = GetResource<string>("fontAwesome5"),
+                    FontFamily = GetResource<OnPlatform<string>>("fontAwesome5"),
                     FontSize = GetResource<double>("FontSizeLarge"),
                     HorizontalTextAlignment = TextAlignment.Center,
                     VerticalTextAlignment = TextAlignment.Center,

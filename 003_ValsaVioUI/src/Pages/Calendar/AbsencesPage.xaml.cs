@@ -26,6 +26,18 @@ namespace ValsaVio.UI.Pages.Calendar
             InitializeComponent();
         }
 
+        // The group header is .3's title cell; the absence row is .4's r, which resolves its
+        // resources through parentValues (the page carries them once InitializeComponent ran).
+        private object LoadAbsenceGroupDataTemplate() => CreateTitleCellTemplate().CreateContent();
+
+        private object LoadAbsenceDataTemplate() => new r { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
+
+        internal sealed partial class r
+        {
+            internal object[] parentValues;
+            internal AbsencesPage root;
+        }
+
         public void OnStart() { }
 
         public void OnResume() => ViewModel.RefreshCommand.Execute(null);

@@ -8,7 +8,6 @@ using ValsaVio.Core.ViewModels.Calendar;
 
 namespace ValsaVio.UI.Pages.Calendar
 {
-	[XamlFilePath("Pages/Calendar/CalendarModeSelectorPage.xaml")]
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	[Preserve(AllMembers = true)]
 	public partial class CalendarModeSelectorPage : MvxPopupPage<CalendarModeSelectorViewModel>

@@ -10,9 +10,7 @@ using ValsaVio.UI.Helpers;
 using ValsaVio.UI.Views;
 using ValsaVio.Core.Models.Device;
 using System.Globalization;
-using ValsaVio.UI.Base;
 using ValsaVio.Core.ViewModels.Calendar.Items;
-using ValsaVio.Core.Services.Abstract.Format;
 using Telerik.XamarinForms.Input;
 
 namespace ValsaVio.UI.Pages.Calendar
@@ -43,7 +41,7 @@ namespace ValsaVio.UI.Pages.Calendar
         public void OnResume()
         {
             // Reloads the sites on resume because the data may have changed while the app slept.
-            ViewModel.RefreshCommand.Execute();
+            ViewModel.RefreshCommand.Execute(null);
         }
 
         public void OnSleep()

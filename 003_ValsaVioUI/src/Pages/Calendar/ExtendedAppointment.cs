@@ -2,7 +2,7 @@ using Telerik.XamarinForms.Input;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using Xamarin.Forms.Xaml;
-using ValsaVio.Core.Models.API.AppointmentsResponseModel;
+using static ValsaVio.Core.Models.API.AppointmentsResponseModel;
 using ValsaVio.Core.ViewModels.Calendar.Items;
 using Xamarin.Forms;
 

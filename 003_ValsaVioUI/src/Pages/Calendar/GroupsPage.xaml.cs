@@ -43,7 +43,7 @@ namespace ValsaVio.UI.Pages.Calendar
 
         public void OnResume()
         {
-            ViewModel.RefreshCommand.Execute();
+            ViewModel.RefreshCommand.Execute(null);
         }
 
         public void OnSleep()

@@ -26,6 +26,12 @@ namespace ValsaVio.UI.Pages.Calendar
     [Preserve(AllMembers = true)]
     public partial class StaffPage : MvxContentPage<StaffViewModel>, IAppLifecycleObserver
     {
+        SearchBar searchBar;
+        RadCalendar calendar;
+        BoxView boxView;
+        StackLayout formNoData;
+        ListView listView;
+
         /// <summary>
         /// Builds the page in code in a fixed order: converters and templates go into Resources
         /// before the list and no-data form look them up, and the list view is added after the
@@ -92,7 +98,7 @@ namespace ValsaVio.UI.Pages.Calendar
 
             Resources = resources;
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, false);
-            SetBinding(TitleProperty, "Resources[StaffPageTitle]");
+            this.SetBinding(TitleProperty, "Resources[StaffPageTitle]");
 
             var refreshItem = new ExtendedToolbarItem
             {
@@ -157,7 +163,7 @@ namespace ValsaVio.UI.Pages.Calendar
                 HorizontalTextAlignment = TextAlignment.Center,
                 VerticalTextAlignment = TextAlignment.End,
                 TextColor = (Color)AppResource("ColorTextPrimaryLight"),
-                FontFamily = (string)AppResource("fontAwesome5"),
+                FontFamily = (OnPlatform<string>)AppResource("fontAwesome5"),
                 FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
                 Text = "\uF183"
             };
@@ -209,6 +215,50 @@ namespace ValsaVio.UI.Pages.Calendar
             layout.Children.Add(progressBar);
 
             Content = layout;
+        }
+
+        /// <summary>
+        /// The group header row: the title cell of CreateItemTemplate.
+        /// </summary>
+        private sealed class StaffGroupTemplateLoader
+        {
+            internal object[] parentValues;
+            internal StaffPage root;
+
+            internal object LoadDataTemplate() => root.CreateItemTemplate().CreateContent();
+        }
+
+        /// <summary>
+        /// The staff row is the absence row (time, name, status, note and type icon) with a lock
+        /// icon after the name, so the name label gets the name and the lock as two spans.
+        /// </summary>
+        private sealed class StaffTemplateLoader
+        {
+            internal object[] parentValues;
+            internal StaffPage root;
+
+            internal object LoadDataTemplate()
+            {
+                var cell = (ViewCell)new AbsencesPage.r { parentValues = parentValues }.LoadDataTemplate();
+                var nameLabel = (Label)((Grid)cell.View).Children[1];
+                nameLabel.RemoveBinding(Label.TextProperty);
+
+                var name = new Span { FontSize = (double)root.FindResource("FontSizeMedium") };
+                name.SetBinding(Span.TextProperty, "Name");
+                name.SetBinding(Span.FontAttributesProperty, new Binding("Fix", converter: (IValueConverter)root.FindResource("BooleanToFontAttributes")));
+
+                // lock-icon
+                var locked = new Span
+                {
+                    TextColor = (Color)root.FindResource("ColorAppointmentLocked"),
+                    FontFamily = (OnPlatform<string>)root.FindResource("fontAwesome5"),
+                    FontSize = (double)root.FindResource("FontSizeSmall")
+                };
+                locked.SetBinding(Span.TextProperty, new Binding("IsLocked", converter: (IValueConverter)root.FindResource("BooleanToLockedSymbol")));
+
+                nameLabel.FormattedText = new FormattedString { Spans = { name, locked } };
+                return cell;
+            }
         }
     }
 }

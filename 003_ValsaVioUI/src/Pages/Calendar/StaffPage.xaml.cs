@@ -1,6 +1,5 @@
 using System;
 using MvvmCross;
-using ValsaVio.Core.Logging;
 using MvvmCross.Forms.Presenters.Attributes;
 using MvvmCross.Forms.Views;
 using Xamarin.Forms;
@@ -13,10 +12,6 @@ using ValsaVio.UI.Helpers;
 
 namespace ValsaVio.UI.Pages.Calendar
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [PreventMasterDetailPageGesture(true)]
-    [MvxMasterDetailPagePresentation(Position = MasterDetailPosition.Detail, NoHistory = true, WrapInNavigationPage = true)]
-    [Preserve(AllMembers = true)]
     public partial class StaffPage : MvxContentPage<StaffViewModel>, IAppLifecycleObserver
     {
         private double _lastWidth;
@@ -36,7 +31,7 @@ namespace ValsaVio.UI.Pages.Calendar
         /// </summary>
         public void OnResume()
         {
-            ViewModel.RefreshCommand.Execute();
+            ViewModel.RefreshCommand.Execute(null);
         }
 
         public void OnSleep()

@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Caching.Memory;
 using MvvmCross;
-using Seldenor.Sdk.Net.ViewModels;
 using ValsaVio.Core.ViewModels;
 using ValsaVio.Core.ViewModels.Calendar.Items;
 using ValsaVio.UI.Effects;
@@ -92,6 +91,11 @@ namespace ValsaVio.UI.Pages.Calendar.Details
         protected ExtendedLabel LabelNoteIcon { get; }
         protected Label LabelDetailTypeIcon { get; }
         protected bool ShowNote { get; }
+
+        /// <summary>
+        /// The row's item, taken from BindingContext when it changes.
+        /// </summary>
+        public DetailsItemViewModel ViewModel { get; private set; }
 
         public AppointmentDetailItemView(bool showNote)
         {

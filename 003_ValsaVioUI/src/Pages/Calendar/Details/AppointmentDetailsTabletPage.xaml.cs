@@ -1,6 +1,5 @@
 using MvvmCross;
 using Rg.Plugins.Popup.Pages;
-using ValsaVio.Core.Services.Interfaces;
 using ValsaVio.Core.ViewModels.Calendar.Details;
 using ValsaVio.Core.Helpers;
 using Xamarin.Forms.Xaml;

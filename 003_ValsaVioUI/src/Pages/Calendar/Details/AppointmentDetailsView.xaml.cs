@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ValsaVio.UI.Pages.Calendar.Details
 {
-    [XamlFilePath("Pages/Calendar/Details/AppointmentDetailsView.xaml")]
     [Preserve(AllMembers = true)]
     public partial class AppointmentDetailsView : ScrollView
     {

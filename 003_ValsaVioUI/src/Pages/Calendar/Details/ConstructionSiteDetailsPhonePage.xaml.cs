@@ -8,7 +8,7 @@ using Xamarin.Forms.Xaml;
 
 namespace ValsaVio.UI.Pages.Calendar.Details
 {
-    [XamlFilePath("Pages/Calendar/Details/ConstructionSiteDetailsPhonePage.xaml"), Preserve(AllMembers = true)]
+    [Preserve(AllMembers = true)]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     [MvxMasterDetailPagePresentation(MasterDetailPosition.Detail, WrapInNavigationPage = true, Position = MasterDetailPosition.Detail)]
     public partial class ConstructionSiteDetailsPhonePage : MvxContentPage<ConstructionSiteDetailsViewModel>

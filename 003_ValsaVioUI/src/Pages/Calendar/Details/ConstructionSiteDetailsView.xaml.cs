@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 namespace ValsaVio.UI.Pages.Calendar.Details
 {
     [Preserve(AllMembers = true)]
-    [XamlFilePath("Pages/Calendar/Details/ConstructionSiteDetailsView.xaml")]
     public partial class ConstructionSiteDetailsView : ScrollView
     {
         public Layout<View> ContentLayout => stackLayoutContent;

@@ -22,8 +22,8 @@ namespace ValsaVio.UI.Pages.Calendar.Details {
                         return Inventory;
                     case DetailType.ExternalService:
                         return ExternalService;
-                    // Activity details use the Event property; the names differ.
-                    case DetailType.Activity:
+                    // Event details use the Event property.
+                    case DetailType.Event:
                         return Event;
                     default:
                         return default(T);

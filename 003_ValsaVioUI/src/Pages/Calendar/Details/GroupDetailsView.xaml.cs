@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 namespace ValsaVio.UI.Pages.Calendar.Details
 {
     [Preserve(AllMembers = true)]
-    [XamlFilePath("Pages/Calendar/Details/GroupDetailsView.xaml")]
     public partial class GroupDetailsView : Xamarin.Forms.ScrollView
     {
         public Xamarin.Forms.Layout<Xamarin.Forms.View> ContentLayout => stackLayoutContent;

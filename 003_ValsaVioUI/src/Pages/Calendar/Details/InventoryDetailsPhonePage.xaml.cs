@@ -12,7 +12,6 @@ namespace ValsaVio.UI.Pages.Calendar.Details
     [XamlCompilation(XamlCompilationOptions.Compile)]
     [MvxMasterDetailPagePresentation(MvvmCross.Forms.Presenters.Attributes.MasterDetailPosition.Detail, Position = MvvmCross.Forms.Presenters.Attributes.MasterDetailPosition.Detail, WrapInNavigationPage = true)]
     [Preserve(AllMembers = true)]
-    [XamlFilePath("Pages/Calendar/Details/InventoryDetailsPhonePage.xaml")]
     public partial class InventoryDetailsPhonePage : MvxContentPage<InventoryDetailsViewModel>
     {
         private double _lastWidth;
