@@ -2,6 +2,35 @@ namespace ValsaVio.Droid
 {
     public partial class Resource
     {
+        public class Drawable
+        {
+            public const int close_icon = 2130837504;
+
+            static Drawable()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+
+            private Drawable()
+            {
+            }
+        }
+
+        public class Layout
+        {
+            public const int LayoutTabs = 2130968576;
+            public const int LayoutToolbar = 2130968577;
+
+            static Layout()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+
+            private Layout()
+            {
+            }
+        }
+
         public partial class Styleable
         {
             private Styleable()

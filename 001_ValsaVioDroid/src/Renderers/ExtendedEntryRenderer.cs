@@ -10,6 +10,8 @@ using ValsaVio.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ExtendedEntry), typeof(ValsaVio.Droid.Renderers.ExtendedEntryRenderer))]
+
 namespace ValsaVio.Droid.Renderers
 {
     /// <summary>

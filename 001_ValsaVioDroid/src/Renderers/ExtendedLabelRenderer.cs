@@ -8,6 +8,8 @@ using ValsaVio.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ExtendedLabel), typeof(ValsaVio.Droid.Renderers.ExtendedLabelRenderer))]
+
 namespace ValsaVio.Droid.Renderers
 {
     /// <summary>

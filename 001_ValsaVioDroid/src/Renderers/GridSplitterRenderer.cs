@@ -6,6 +6,8 @@ using ValsaVio.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(GridSplitter), typeof(ValsaVio.Droid.Renderers.GridSplitterRenderer))]
+
 namespace ValsaVio.Droid.Renderers
 {
     [Preserve(AllMembers = true)]
