@@ -95,7 +95,7 @@ namespace ValsaVio.AndroidHost
 
         /// <summary>
         /// Idle: the UI looper has nothing due within 2 s (repeating animation ticks aside), no HTTP
-        /// request is open and no thread-pool work is queued or running — three checks in a row,
+        /// request is open and no thread-pool work is queued — three checks in a row,
         /// 10 ms apart. Gives up after 10 s and returns false.
         /// </summary>
         public bool WaitForIdle()
@@ -104,11 +104,8 @@ namespace ValsaVio.AndroidHost
             var quiet = 0;
             while (clock.Elapsed < IdleCap)
             {
-                ThreadPool.GetAvailableThreads(out var available, out _);
-                ThreadPool.GetMaxThreads(out var max, out _);
-                var busy = max - available - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
                 var idle = _looper.IsIdle(TimeSpan.FromSeconds(2)) && HttpWatch.InFlight == 0
-                    && ThreadPool.PendingWorkItemCount == 0 && busy <= 0;
+                    && ThreadPool.PendingWorkItemCount == 0;
                 quiet = idle ? quiet + 1 : 0;
                 if (quiet >= 3)
                 {

@@ -18,7 +18,7 @@ using Xunit;
 namespace ValsaVio.Tests
 {
     /// <summary>
-    /// The core as Core.App.Initialize registers it, with the smallest platform adapters a test needs:
+    /// The core as Core.App.Initialize registers it, with the Droid device adapters and the smallest others a test needs:
     /// the HTTP handler answers each request with the next queued JSON text.
     /// </summary>
     public sealed class CoreContainer : HttpMessageHandler, INativeHttpAdapter, ILocaleAdapter, IExceptionReporterAdapter, INetworkStatsAdapter
@@ -36,6 +36,8 @@ namespace ValsaVio.Tests
             ioc.RegisterSingleton<ILocaleAdapter>(this);
             ioc.RegisterSingleton<IExceptionReporterAdapter>(this);
             ioc.RegisterSingleton<INetworkStatsAdapter>(this);
+            ioc.RegisterType<IDeviceInfoAdapter, ValsaVio.Droid.Adapters.DeviceInfoAdapter>();
+            ioc.RegisterType<IAppInfoAdapter, ValsaVio.Droid.Adapters.AppInfoAdapter>();
             new ValsaVio.Core.App().Initialize();
         }
 
