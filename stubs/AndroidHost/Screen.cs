@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using Android.App;
 using Rg.Plugins.Popup.Services;
 using Telerik.XamarinForms.Input;
@@ -101,7 +102,7 @@ namespace ValsaVio.AndroidHost
             foreach (var item in toolbar)
             {
                 var text = item.Text ?? (item.IconImageSource as FontImageSource)?.Glyph ?? (item.IconImageSource as FileImageSource)?.File;
-                lines.Add(new Line { Text = $"[{text}]{(item.IsEnabled ? "" : " (disabled)")} (toolbar)", Layer = layer, Target = item, Keys = Keys(item.Text, NameOf(item)) });
+                lines.Add(new Line { Text = $"[{text}]{(item.IsEnabled ? "" : " (disabled)")} (toolbar)", Layer = layer, Target = item, Keys = Keys(text, NameOf(item)) });
             }
             foreach (var child in ((IElementController)page).LogicalChildren)
             {
@@ -229,12 +230,19 @@ namespace ValsaVio.AndroidHost
             foreach (var appointment in appointments)
             {
                 var when = appointment.IsAllDay ? $"{appointment.StartDate:d}" : $"{appointment.StartDate:g}-{appointment.EndDate:t}";
-                lines.Add(new Line { Text = $"* {when} {appointment.Title}", Indent = indent + 1, Layer = layer, Target = (calendar, appointment), Keys = Keys(appointment.Title) });
+                var color = appointment.Color.IsDefault ? "" : $" ({appointment.Color.ToHex()})";
+                lines.Add(new Line { Text = $"* {when} {appointment.Title}{color}", Indent = indent + 1, Layer = layer, Target = (calendar, appointment), Keys = Keys(appointment.Title) });
             }
         }
 
+        /// <summary>An HTML label as rendered (tags dropped); an icon span (font glyphs only) with its colour.</summary>
         private static string TextOf(Label label) =>
-            label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+            label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => Icon(s.Text, s.TextColor)))
+            : label.TextType == TextType.Html && label.Text != null ? Regex.Replace(label.Text, "<[^>]*>", "") : label.Text;
+
+        private static string Icon(string text, Color color) =>
+            color.IsDefault || string.IsNullOrWhiteSpace(text) || !text.Trim().All(c => c >= '\uE000' && c <= '\uF8FF') ? text
+            : text.Replace(text.Trim(), $"{text.Trim()}({color.ToHex()})");
 
         private static IEnumerable<Element> Ancestors(Element element)
         {
