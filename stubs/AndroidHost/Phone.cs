@@ -18,6 +18,7 @@ namespace ValsaVio.AndroidHost
         private static readonly TimeSpan IdleCap = TimeSpan.FromSeconds(10);
         private Looper _looper;
         private FormsAppCompatActivity _activity;
+        private int _idleWorkers;
 
         /// <summary>The culture the device runs in: de-DE unless LANG names another (e.g. en_US.UTF-8).</summary>
         public static CultureInfo DeviceCulture()
@@ -44,7 +45,7 @@ namespace ValsaVio.AndroidHost
             resources.DisplayMetrics.HeightPixels = (int)(resources.Configuration.ScreenHeightDp * resources.DisplayMetrics.Density);
             HttpWatch.Install();
 
-            var phone = new Phone();
+            var phone = new Phone { _idleWorkers = BusyWorkers() };
             using (var ready = new ManualResetEventSlim())
             {
                 var thread = new Thread(() =>
@@ -105,7 +106,7 @@ namespace ValsaVio.AndroidHost
             while (clock.Elapsed < IdleCap)
             {
                 var idle = _looper.IsIdle(TimeSpan.FromSeconds(2)) && HttpWatch.InFlight == 0
-                    && ThreadPool.PendingWorkItemCount == 0;
+                    && ThreadPool.PendingWorkItemCount == 0 && BusyWorkers() <= _idleWorkers;
                 quiet = idle ? quiet + 1 : 0;
                 if (quiet >= 3)
                 {
@@ -114,6 +115,15 @@ namespace ValsaVio.AndroidHost
                 Thread.Sleep(10);
             }
             return false;
+        }
+
+        /// <summary>Pool threads running work now (a Task.Run under way), the caller's own included; before the
+        /// start only the caller and threads blocked for good (a test runner's), counted as idle.</summary>
+        private static int BusyWorkers()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available;
         }
 
         public void Dispose()
