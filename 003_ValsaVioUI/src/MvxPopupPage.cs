@@ -66,5 +66,18 @@ namespace ValsaVio.UI
             ViewModel?.ViewDisappearing();
             ViewModel?.ViewDisappeared();
         }
+
+        /// <summary>
+        /// A popup taken off the popup stack (closed or backed out of) is finished, so a waiting
+        /// result navigation ends.
+        /// </summary>
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent == null)
+            {
+                ViewModel?.ViewDestroy(true);
+            }
+        }
     }
 }

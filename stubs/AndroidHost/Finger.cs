@@ -191,6 +191,10 @@ namespace ValsaVio.AndroidHost
                     }
                 }
             }
+            if (best == null && TypeDate(rest))
+            {
+                return null;
+            }
             if (best == null)
             {
                 return $"no field named '{rest}'";

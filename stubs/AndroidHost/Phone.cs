@@ -18,6 +18,7 @@ namespace ValsaVio.AndroidHost
         private static readonly TimeSpan IdleCap = TimeSpan.FromSeconds(10);
         private Looper _looper;
         private FormsAppCompatActivity _activity;
+        private int _othersBusy; // pool threads busy before the app started (a test runner's own): the fewest of 5 looks
 
         /// <summary>The culture the device runs in: de-DE unless LANG names another (e.g. en_US.UTF-8).</summary>
         public static CultureInfo DeviceCulture()
@@ -45,6 +46,10 @@ namespace ValsaVio.AndroidHost
             HttpWatch.Install();
 
             var phone = new Phone();
+            for (var look = 0; look < 5; look++, Thread.Sleep(10))
+            {
+                phone._othersBusy = look == 0 ? BusyWorkers() : Math.Min(phone._othersBusy, BusyWorkers());
+            }
             using (var ready = new ManualResetEventSlim())
             {
                 var thread = new Thread(() =>
@@ -95,7 +100,7 @@ namespace ValsaVio.AndroidHost
 
         /// <summary>
         /// Idle: the UI looper has nothing due within 2 s (repeating animation ticks aside), no HTTP
-        /// request is open and no thread-pool work is queued — three checks in a row,
+        /// request is open and no thread-pool work is queued or running — three checks in a row,
         /// 10 ms apart. Gives up after 10 s and returns false.
         /// </summary>
         public bool WaitForIdle()
@@ -105,7 +110,7 @@ namespace ValsaVio.AndroidHost
             while (clock.Elapsed < IdleCap)
             {
                 var idle = _looper.IsIdle(TimeSpan.FromSeconds(2)) && HttpWatch.InFlight == 0
-                    && ThreadPool.PendingWorkItemCount == 0;
+                    && ThreadPool.PendingWorkItemCount == 0 && BusyWorkers() <= _othersBusy;
                 quiet = idle ? quiet + 1 : 0;
                 if (quiet >= 3)
                 {
@@ -114,6 +119,14 @@ namespace ValsaVio.AndroidHost
                 Thread.Sleep(10);
             }
             return false;
+        }
+
+        /// <summary>Thread-pool threads running work, the caller's own aside.</summary>
+        private static int BusyWorkers()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var free, out _);
+            return max - free - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
         }
 
         public void Dispose()

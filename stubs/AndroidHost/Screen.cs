@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using Android.App;
 using Rg.Plugins.Popup.Services;
 using Telerik.XamarinForms.Input;
@@ -100,8 +101,8 @@ namespace ValsaVio.AndroidHost
             var toolbar = new[] { page }.Concat(Ancestors(page).OfType<Page>()).SelectMany(p => p.ToolbarItems).ToList();
             foreach (var item in toolbar)
             {
-                var text = item.Text ?? (item.IconImageSource as FontImageSource)?.Glyph ?? (item.IconImageSource as FileImageSource)?.File;
-                lines.Add(new Line { Text = $"[{text}]{(item.IsEnabled ? "" : " (disabled)")} (toolbar)", Layer = layer, Target = item, Keys = Keys(item.Text, NameOf(item)) });
+                var text = item.Text ?? Glyphs((item.IconImageSource as FontImageSource)?.Glyph) ?? (item.IconImageSource as FileImageSource)?.File;
+                lines.Add(new Line { Text = $"[{text}]{(item.IsEnabled ? "" : " (disabled)")} (toolbar)", Layer = layer, Target = item, Keys = Keys(text, NameOf(item)) });
             }
             foreach (var child in ((IElementController)page).LogicalChildren)
             {
@@ -127,7 +128,7 @@ namespace ValsaVio.AndroidHost
             switch (element)
             {
                 case Label label:
-                    var text = TextOf(label);
+                    var text = Glyphs(TextOf(label));
                     if (!string.IsNullOrWhiteSpace(text))
                     {
                         Add(text + off, text);
@@ -173,7 +174,7 @@ namespace ValsaVio.AndroidHost
         /// <summary>One line per row (its texts joined); the row's own elements stay tappable.</summary>
         private void AddList(ListView list, int layer, int indent, List<Line> lines)
         {
-            if (list.Header is View header)
+            if (((IListViewController)list).HeaderElement is View header)
             {
                 AddElement(header, layer, indent, lines);
             }
@@ -215,7 +216,7 @@ namespace ValsaVio.AndroidHost
                     inner.Text = null;
                 }
             }
-            var row = string.Join(" | ", texts.Where(t => !string.IsNullOrWhiteSpace(t)));
+            var row = string.Join(" | ", texts.Where(t => !string.IsNullOrWhiteSpace(t) && !Regex.IsMatch(t, @"^(\\u[0-9a-f]{4})+$")));
             lines.Insert(start, new Line { Text = bullet + row, Indent = indent, Layer = layer, Target = cell, Keys = Keys(row) });
         }
 
@@ -229,7 +230,8 @@ namespace ValsaVio.AndroidHost
             foreach (var appointment in appointments)
             {
                 var when = appointment.IsAllDay ? $"{appointment.StartDate:d}" : $"{appointment.StartDate:g}-{appointment.EndDate:t}";
-                lines.Add(new Line { Text = $"* {when} {appointment.Title}", Indent = indent + 1, Layer = layer, Target = (calendar, appointment), Keys = Keys(appointment.Title) });
+                var color = appointment.Color.IsDefault ? "" : $" ({appointment.Color.ToHex()})";
+                lines.Add(new Line { Text = $"* {when} {appointment.Title}{color}", Indent = indent + 1, Layer = layer, Target = (calendar, appointment), Keys = Keys(appointment.Title) });
             }
         }
 
@@ -245,6 +247,10 @@ namespace ValsaVio.AndroidHost
         }
 
         private static string[] Keys(params string[] keys) => keys.Where(k => !string.IsNullOrWhiteSpace(k)).Select(k => k.Trim()).ToArray();
+
+        /// <summary>Icon-font glyphs (private use area) as \uXXXX: readable, and tappable by that text.</summary>
+        private static string Glyphs(string text) =>
+            text == null ? null : Regex.Replace(text, "[\uE000-\uF8FF]", m => $"\\u{(int)m.Value[0]:x4}");
 
         private string NameOf(Element element) =>
             _names.TryGetValue(element, out var name) ? name : string.IsNullOrEmpty(element.StyleId) ? null : element.StyleId;

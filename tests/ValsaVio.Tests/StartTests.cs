@@ -19,7 +19,7 @@ namespace ValsaVio.Tests
         {
             using var app = new AppSession(catalog: false);
             var screen = app.Do("tap menu");
-            Assert.Contains("| Einstellungen", screen);
+            Assert.Contains("- Einstellungen", screen);
             Assert.Contains("=== Ihr Kalender ===", screen);
             Assert.DoesNotContain("Anmelden", screen);
         }

@@ -139,11 +139,11 @@ namespace Android.OS
                 }
                 finally
                 {
+                    looper.AfterMessage?.Invoke();
                     lock (looper._lock)
                     {
                         looper._running = false;
                     }
-                    looper.AfterMessage?.Invoke();
                 }
             }
         }
