@@ -18,7 +18,7 @@ namespace ValsaVio.AndroidHost
         private static readonly TimeSpan IdleCap = TimeSpan.FromSeconds(10);
         private Looper _looper;
         private FormsAppCompatActivity _activity;
-        private int _idleWorkers;
+        private int _othersBusy; // pool threads busy before the app started (a test runner's own): the fewest of 5 looks
 
         /// <summary>The culture the device runs in: de-DE unless LANG names another (e.g. en_US.UTF-8).</summary>
         public static CultureInfo DeviceCulture()
@@ -45,7 +45,11 @@ namespace ValsaVio.AndroidHost
             resources.DisplayMetrics.HeightPixels = (int)(resources.Configuration.ScreenHeightDp * resources.DisplayMetrics.Density);
             HttpWatch.Install();
 
-            var phone = new Phone { _idleWorkers = BusyWorkers() };
+            var phone = new Phone();
+            for (var look = 0; look < 5; look++, Thread.Sleep(10))
+            {
+                phone._othersBusy = look == 0 ? BusyWorkers() : Math.Min(phone._othersBusy, BusyWorkers());
+            }
             using (var ready = new ManualResetEventSlim())
             {
                 var thread = new Thread(() =>
@@ -96,7 +100,7 @@ namespace ValsaVio.AndroidHost
 
         /// <summary>
         /// Idle: the UI looper has nothing due within 2 s (repeating animation ticks aside), no HTTP
-        /// request is open and no thread-pool work is queued — three checks in a row,
+        /// request is open and no thread-pool work is queued or running — three checks in a row,
         /// 10 ms apart. Gives up after 10 s and returns false.
         /// </summary>
         public bool WaitForIdle()
@@ -106,7 +110,7 @@ namespace ValsaVio.AndroidHost
             while (clock.Elapsed < IdleCap)
             {
                 var idle = _looper.IsIdle(TimeSpan.FromSeconds(2)) && HttpWatch.InFlight == 0
-                    && ThreadPool.PendingWorkItemCount == 0 && BusyWorkers() <= _idleWorkers;
+                    && ThreadPool.PendingWorkItemCount == 0 && BusyWorkers() <= _othersBusy;
                 quiet = idle ? quiet + 1 : 0;
                 if (quiet >= 3)
                 {
@@ -117,13 +121,12 @@ namespace ValsaVio.AndroidHost
             return false;
         }
 
-        /// <summary>Pool threads running work now (a Task.Run under way), the caller's own included; before the
-        /// start only the caller and threads blocked for good (a test runner's), counted as idle.</summary>
+        /// <summary>Thread-pool threads running work, the caller's own aside.</summary>
         private static int BusyWorkers()
         {
             ThreadPool.GetMaxThreads(out var max, out _);
-            ThreadPool.GetAvailableThreads(out var available, out _);
-            return max - available;
+            ThreadPool.GetAvailableThreads(out var free, out _);
+            return max - free - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
         }
 
         public void Dispose()

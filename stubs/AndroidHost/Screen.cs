@@ -101,7 +101,7 @@ namespace ValsaVio.AndroidHost
             var toolbar = new[] { page }.Concat(Ancestors(page).OfType<Page>()).SelectMany(p => p.ToolbarItems).ToList();
             foreach (var item in toolbar)
             {
-                var text = item.Text ?? (item.IconImageSource as FontImageSource)?.Glyph ?? (item.IconImageSource as FileImageSource)?.File;
+                var text = item.Text ?? Glyphs((item.IconImageSource as FontImageSource)?.Glyph) ?? (item.IconImageSource as FileImageSource)?.File;
                 lines.Add(new Line { Text = $"[{text}]{(item.IsEnabled ? "" : " (disabled)")} (toolbar)", Layer = layer, Target = item, Keys = Keys(text, NameOf(item)) });
             }
             foreach (var child in ((IElementController)page).LogicalChildren)
@@ -128,7 +128,7 @@ namespace ValsaVio.AndroidHost
             switch (element)
             {
                 case Label label:
-                    var text = TextOf(label);
+                    var text = Glyphs(TextOf(label));
                     if (!string.IsNullOrWhiteSpace(text))
                     {
                         Add(text + off, text);
@@ -174,7 +174,7 @@ namespace ValsaVio.AndroidHost
         /// <summary>One line per row (its texts joined); the row's own elements stay tappable.</summary>
         private void AddList(ListView list, int layer, int indent, List<Line> lines)
         {
-            if (list.Header is View header)
+            if (((IListViewController)list).HeaderElement is View header)
             {
                 AddElement(header, layer, indent, lines);
             }
@@ -216,7 +216,7 @@ namespace ValsaVio.AndroidHost
                     inner.Text = null;
                 }
             }
-            var row = string.Join(" | ", texts.Where(t => !string.IsNullOrWhiteSpace(t)));
+            var row = string.Join(" | ", texts.Where(t => !string.IsNullOrWhiteSpace(t) && !Regex.IsMatch(t, @"^(\\u[0-9a-f]{4})+$")));
             lines.Insert(start, new Line { Text = bullet + row, Indent = indent, Layer = layer, Target = cell, Keys = Keys(row) });
         }
 
@@ -253,6 +253,10 @@ namespace ValsaVio.AndroidHost
         }
 
         private static string[] Keys(params string[] keys) => keys.Where(k => !string.IsNullOrWhiteSpace(k)).Select(k => k.Trim()).ToArray();
+
+        /// <summary>Icon-font glyphs (private use area) as \uXXXX: readable, and tappable by that text.</summary>
+        private static string Glyphs(string text) =>
+            text == null ? null : Regex.Replace(text, "[\uE000-\uF8FF]", m => $"\\u{(int)m.Value[0]:x4}");
 
         private string NameOf(Element element) =>
             _names.TryGetValue(element, out var name) ? name : string.IsNullOrEmpty(element.StyleId) ? null : element.StyleId;
