@@ -1,5 +1,5 @@
-// The finger on a calendar: "type <x:Name> dd.MM.yyyy" swipes the named RadCalendar to that day,
-// as a user scrolls the calendar on a device.
+// The finger on a calendar: "type <x:Name> dd.MM.yyyy [HH:mm]" swipes the named RadCalendar to
+// that day (and time), as a user scrolls the calendar on a device.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -11,8 +11,8 @@ namespace ValsaVio.AndroidHost
     {
         private bool TypeDate(string rest)
         {
-            var space = rest.LastIndexOf(' ');
-            if (space < 0 || !DateTime.TryParseExact(rest.Substring(space + 1), "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+            var space = rest.IndexOf(' ');
+            if (space < 0 || !DateTime.TryParseExact(rest.Substring(space + 1), new[] { "dd.MM.yyyy", "dd.MM.yyyy HH:mm" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
             {
                 return false;
             }
