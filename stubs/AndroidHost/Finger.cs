@@ -145,10 +145,13 @@ namespace ValsaVio.AndroidHost
             return false;
         }
 
-        /// <summary>A finger down and up in the middle of the view.</summary>
+        private static long _lastTouch = -1000;
+
+        /// <summary>A finger down and up in the middle of the view, no sooner than a person taps again (so not a double tap).</summary>
         private static bool Touch(Android.Views.View view)
         {
-            var time = SystemClock.UptimeMillis();
+            System.Threading.Thread.Sleep((int)Math.Max(0, _lastTouch + 400 - SystemClock.UptimeMillis()));
+            var time = _lastTouch = SystemClock.UptimeMillis();
             float x = view.Width / 2f, y = view.Height / 2f;
             var down = view.DispatchTouchEvent(MotionEvent.Obtain(time, time, MotionEventActions.Down, x, y, MetaKeyStates.None));
             var up = view.DispatchTouchEvent(MotionEvent.Obtain(time, time + 60, MotionEventActions.Up, x, y, MetaKeyStates.None));

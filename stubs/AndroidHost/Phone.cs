@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Android.OS;
 using Android.Runtime;
@@ -18,6 +19,7 @@ namespace ValsaVio.AndroidHost
         private static readonly TimeSpan IdleCap = TimeSpan.FromSeconds(10);
         private Looper _looper;
         private FormsAppCompatActivity _activity;
+        private int _poolBaseline;
 
         /// <summary>The culture the device runs in: de-DE unless LANG names another (e.g. en_US.UTF-8).</summary>
         public static CultureInfo DeviceCulture()
@@ -45,6 +47,7 @@ namespace ValsaVio.AndroidHost
             HttpWatch.Install();
 
             var phone = new Phone();
+            phone._poolBaseline = Enumerable.Range(0, 5).Min(_ => { Thread.Sleep(10); return BusyPoolThreads(); });
             using (var ready = new ManualResetEventSlim())
             {
                 var thread = new Thread(() =>
@@ -95,7 +98,7 @@ namespace ValsaVio.AndroidHost
 
         /// <summary>
         /// Idle: the UI looper has nothing due within 2 s (repeating animation ticks aside), no HTTP
-        /// request is open and no thread-pool work is queued — three checks in a row,
+        /// request is open and no thread-pool work is queued or running — three checks in a row,
         /// 10 ms apart. Gives up after 10 s and returns false.
         /// </summary>
         public bool WaitForIdle()
@@ -104,8 +107,9 @@ namespace ValsaVio.AndroidHost
             var quiet = 0;
             while (clock.Elapsed < IdleCap)
             {
+                _poolBaseline = Math.Min(_poolBaseline, BusyPoolThreads());
                 var idle = _looper.IsIdle(TimeSpan.FromSeconds(2)) && HttpWatch.InFlight == 0
-                    && ThreadPool.PendingWorkItemCount == 0;
+                    && ThreadPool.PendingWorkItemCount == 0 && BusyPoolThreads() <= _poolBaseline;
                 quiet = idle ? quiet + 1 : 0;
                 if (quiet >= 3)
                 {
@@ -114,6 +118,14 @@ namespace ValsaVio.AndroidHost
                 Thread.Sleep(10);
             }
             return false;
+        }
+
+        /// <summary>Thread-pool threads running work (those busy before the app started, e.g. a test runner's, are the baseline).</summary>
+        private static int BusyPoolThreads()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available;
         }
 
         public void Dispose()

@@ -222,7 +222,8 @@ namespace ValsaVio.AndroidHost
         private static void AddCalendar(RadCalendar calendar, int layer, int indent, List<Line> lines)
         {
             var day = calendar.DisplayDate.Date;
-            lines.Add(new Line { Text = $"calendar ({calendar.ViewMode}, {day:d})", Indent = indent, Layer = layer, Target = calendar });
+            var interval = calendar.ViewMode == CalendarViewMode.Day ? calendar.DayViewSettings.TimelineInterval : calendar.MultiDayViewSettings.TimelineInterval;
+            lines.Add(new Line { Text = $"calendar ({calendar.ViewMode}, {day:d}) interval {interval:h\\:mm}", Indent = indent, Layer = layer, Target = calendar });
             var appointments = (calendar.AppointmentsSource ?? Enumerable.Empty<Appointment>())
                 .Where(a => calendar.ViewMode != CalendarViewMode.Day || (a.StartDate < day.AddDays(1) && a.EndDate >= day))
                 .OrderBy(a => a.StartDate);

@@ -51,7 +51,7 @@ namespace ValsaVio.Tests
                 };
                 File.WriteAllText(Path.Combine(DataDir, "preferences.json"), JsonConvert.SerializeObject(session));
             }
-            _ = BackendUrl;
+            Environment.SetEnvironmentVariable("VALSAVIO_BACKEND_URL", BackendUrl);
             Phone = Phone.Start(DataDir, tablet);
         }
 
