@@ -113,7 +113,7 @@ namespace ValsaVio.Tests
             Assert.DoesNotContain($"{Monday:dd.MM.yyyy} - ", screen);
 
             screen = app.Do("back", "tap menu");
-            Assert.Contains("| Inventar", screen);
+            Assert.Contains("- Inventar", screen);
             Assert.DoesNotContain("Gruppen", screen);
         }
     }

@@ -71,10 +71,10 @@ namespace ValsaVio.Tests
         public void OnResumeTheMenuRechecksTheGroupsEntryAndTheCalendarRefreshes()
         {
             using var app = new AppSession(domain: "DEMO2");
-            Assert.DoesNotContain("| Gruppen", app.Do("tap menu", "tap Einstellungen", "tap DEMO2", "tap DEMO", "tap menu"));
+            Assert.DoesNotContain("- Gruppen", app.Do("tap menu", "tap Einstellungen", "tap DEMO2", "tap DEMO", "tap menu"));
             app.Do("tap Ihr Kalender", "resume");
             var screen = app.Do("tap menu");
-            Assert.Contains("| Gruppen", screen);
+            Assert.Contains("- Gruppen", screen);
             Assert.Contains("4711 - Neubau Schule Nord", screen);
         }
     }
