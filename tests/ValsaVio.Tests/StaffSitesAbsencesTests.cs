@@ -172,13 +172,13 @@ namespace ValsaVio.Tests
         }
 
         [Fact]
-        public void ADateWithATimePartListsThatDay()
+        public void ADateWithATimePartListsThatDayAlsoOnRefresh()
         {
             using var app = new AppSession();
             var at = $"type calendar {Day(NextMonday)} 14:30";
-            Assert.Contains("- 09:00 - 10:00 | Muster Max", app.Do("tap menu", "tap Personal", at));
-            Assert.Contains("- 4712 - Baubesprechung Rathaus", app.Do("tap menu", "tap Baustellen", at));
-            Assert.Contains("Becker Lisa", app.Do("tap menu", "tap Abwesenheit", $"type calendar {Day(NextMonday)}", $"type calendar {Day(Today)} 08:15"));
+            Assert.Contains("- 09:00 - 10:00 | Muster Max", app.Do("tap menu", "tap Personal", at, "tap Aktualisieren"));
+            Assert.Contains("- 4712 - Baubesprechung Rathaus", app.Do("tap menu", "tap Baustellen", at, "tap Aktualisieren"));
+            Assert.Contains("Becker Lisa", app.Do("tap menu", "tap Abwesenheit", $"type calendar {Day(NextMonday)}", $"type calendar {Day(Today)} 08:15", "tap Aktualisieren"));
         }
     }
 }

@@ -34,7 +34,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
         }
 
         public ICommand RefreshCommand => _refreshCommand ??
-                                          (_refreshCommand = new ExtendedMvxAsyncCommand(() => AddWeeksAsync(CalendarDate, true)));
+                                          (_refreshCommand = new ExtendedMvxAsyncCommand(() => AddWeeksAsync(CalendarDate.Date, true)));
 
         private ICommand _refreshCommand;
 

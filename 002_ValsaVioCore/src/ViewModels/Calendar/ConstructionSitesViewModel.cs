@@ -47,7 +47,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
         }
 
         public ICommand RefreshCommand => _refreshCommand ??
-            (_refreshCommand = new MvxAsyncCommand(() => AddWeeksAsync(CalendarDate, true)));
+            (_refreshCommand = new MvxAsyncCommand(() => AddWeeksAsync(CalendarDate.Date, true)));
 
         public ICommand ShowNoteCommand => _showNoteCommand ?? (_showNoteCommand 
             = new ExtendedMvxAsyncCommand<AppointmentsResponseModel.AppointmentModel>(arg => NavigateAsync<NoteViewModel, AppointmentsResponseModel.AppointmentModel>(arg)));

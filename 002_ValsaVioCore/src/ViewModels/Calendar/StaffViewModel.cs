@@ -50,7 +50,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
         /// its cache for that date.
         /// </summary>
         public ICommand RefreshCommand =>
-            _refreshCommand ??= new ExtendedMvxAsyncCommand(() => AddWeeksAsync(_calendarDate, refresh: true));
+            _refreshCommand ??= new ExtendedMvxAsyncCommand(() => AddWeeksAsync(_calendarDate.Date, refresh: true));
 
         public ICommand ShowNoteCommand =>
             _showNoteCommand ??= new ExtendedMvxAsyncCommand<AppointmentsResponseModel.AppointmentModel>(s => NavigateAsync<NoteViewModel, AppointmentsResponseModel.AppointmentModel>(s));
