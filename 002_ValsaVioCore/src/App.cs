@@ -43,6 +43,7 @@ namespace ValsaVio.Core
             // built on first resolve, so the order of registration does not have to follow
             // dependency order.
             Mvx.IoCProvider.LazyConstructAndRegisterSingleton<IPreferences, PreferencesImplementation>();
+            Mvx.IoCProvider.LazyConstructAndRegisterSingleton<ISecureStorage, SecureStorageImplementation>();
             
             Mvx.IoCProvider.LazyConstructAndRegisterSingleton<IInMemorySettings, Helpers.InMemorySettings>();
             Mvx.IoCProvider.LazyConstructAndRegisterSingleton<ISettingsAdapter, SettingsAdapter>();

@@ -1,8 +1,9 @@
 // Stand-in for Xamarin.Essentials.Interfaces' implementations: preferences kept as a JSON file of
 // key → value in the app's data folder (Android's app-private storage, given by the host through
-// VALSAVIO_DATA_DIR), and a connectivity object that is only constructed.
+// VALSAVIO_DATA_DIR), secure storage, and a connectivity object that is only constructed.
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Xamarin.Essentials.Interfaces;
@@ -73,6 +74,24 @@ namespace Xamarin.Essentials.Implementation
             }
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_path)));
             File.WriteAllText(_path, _values.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+        }
+    }
+
+    /// <summary>
+    /// Secure storage without the device's keystore: the values sit unencrypted in
+    /// secure-storage.json beside the preferences.
+    /// </summary>
+    public class SecureStorageImplementation : ISecureStorage
+    {
+        private readonly PreferencesImplementation _values =
+            new PreferencesImplementation(Path.Combine(Path.GetDirectoryName(PreferencesImplementation.DefaultPath), "secure-storage.json"));
+
+        public Task<string> GetAsync(string key) => Task.FromResult(_values.Get(key, (string)null));
+
+        public Task SetAsync(string key, string value)
+        {
+            _values.Set(key, value);
+            return Task.CompletedTask;
         }
     }
 

@@ -1,6 +1,8 @@
 // Stand-in for Xamarin.Essentials.Interfaces: the IPreferences overloads ValsaVio calls (plus the Guid
-// pair its settings store needs) and IConnectivity, which the app only constructs and registers.
+// pair its settings store needs), ISecureStorage and IConnectivity, which the app only constructs and
+// registers.
 using System;
+using System.Threading.Tasks;
 
 namespace Xamarin.Essentials.Interfaces
 {
@@ -16,6 +18,13 @@ namespace Xamarin.Essentials.Interfaces
         void Set(string key, bool value);
         void Set(string key, int value);
         void Set(string key, Guid value);
+    }
+
+    /// <summary>Key → value store for secrets; a missing key reads as null.</summary>
+    public interface ISecureStorage
+    {
+        Task<string> GetAsync(string key);
+        Task SetAsync(string key, string value);
     }
 
     public interface IConnectivity

@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace ValsaVio.Tests
@@ -22,6 +23,10 @@ namespace ValsaVio.Tests
             Assert.Contains("- Einstellungen", screen);
             Assert.Contains("=== Ihr Kalender ===", screen);
             Assert.DoesNotContain("Anmelden", screen);
+
+            // The stored password moves out of the preferences into the secure storage and still signs the requests.
+            Assert.DoesNotContain("demo123", File.ReadAllText(Path.Combine(app.DataDir, "preferences.json")));
+            Assert.Contains("4711 - Neubau Schule Nord", app.Restart());
         }
     }
 }

@@ -107,7 +107,7 @@ namespace ValsaVio.Droid.Renderers
         {
             if (ExtendedElement.HasClearButton && e.Event.Action == MotionEventActions.Up)
             {
-                if (Control.Text != null)
+                if (!string.IsNullOrEmpty(Control.Text))
                 {
                     Control.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, 0, Resource.Drawable.close_icon, 0);
                 }
@@ -136,7 +136,7 @@ namespace ValsaVio.Droid.Renderers
             {
                 // The icon shows while the text has characters and is removed once the text
                 // becomes empty.
-                if (e.AfterCount != 0)
+                if (!string.IsNullOrEmpty(Control.Text))
                 {
                     Control.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, 0, Resource.Drawable.close_icon, 0);
                 }

@@ -122,6 +122,17 @@ namespace ValsaVio.Droid.Renderers
                 UpdateGravity();
                 return;
             }
+
+            // A command bound or changed after the element attached subscribes or unsubscribes
+            // its handler.
+            if (e.PropertyName == ExtendedLabel.TapCommandProperty.PropertyName)
+            {
+                UpdateTapListener();
+            }
+            else if (e.PropertyName == ExtendedLabel.DoubleTapCommandProperty.PropertyName)
+            {
+                UpdateDoubleTapListener();
+            }
             
             base.OnElementPropertyChanged(sender, e);
         }

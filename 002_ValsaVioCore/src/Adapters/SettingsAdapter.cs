@@ -13,6 +13,7 @@ namespace ValsaVio.Core.Adapters
     {
         private readonly IPreferences _persistentSettings;
         private readonly IInMemorySettings _inMemorySettings;
+        private readonly ISecureStorage _secureStorage;
 
         private IPreferences Settings => UsePermanentSettings ? _persistentSettings : (IPreferences)_inMemorySettings;
 
@@ -30,10 +31,28 @@ namespace ValsaVio.Core.Adapters
 
         private const string PasswordKey = "ValsaVio.v1." + nameof(Password);
         private static readonly string PasswordDefault = string.Empty;
+        /// <summary>
+        /// Permanent settings keep the password in the secure storage; one that the preferences still
+        /// hold from an earlier version moves there on the first read.
+        /// </summary>
         public string Password
         {
-            get => Settings.Get(PasswordKey, PasswordDefault);
-            private set => Settings.Set(PasswordKey, value);
+            get
+            {
+                if (!UsePermanentSettings) return _inMemorySettings.Get(PasswordKey, PasswordDefault);
+                var plainPassword = _persistentSettings.Get(PasswordKey, (string)null);
+                if (plainPassword != null)
+                {
+                    Password = plainPassword;
+                    _persistentSettings.Set(PasswordKey, (string)null);
+                }
+                return _secureStorage.GetAsync(PasswordKey).Result ?? PasswordDefault;
+            }
+            private set
+            {
+                if (UsePermanentSettings) _secureStorage.SetAsync(PasswordKey, value).Wait();
+                else _inMemorySettings.Set(PasswordKey, value);
+            }
         }
 
         private const string UserFullNameKey = "ValsaVio.v1." + nameof(UserFullName);
@@ -201,10 +220,11 @@ namespace ValsaVio.Core.Adapters
         }
         #endregion
 
-        public SettingsAdapter(IPreferences permanentSettings, IInMemorySettings inMemorySettings)
+        public SettingsAdapter(IPreferences permanentSettings, IInMemorySettings inMemorySettings, ISecureStorage secureStorage)
         {
             _persistentSettings = permanentSettings ?? throw new ArgumentNullException(nameof(permanentSettings));
             _inMemorySettings = inMemorySettings ?? throw new ArgumentNullException(nameof(inMemorySettings));
+            _secureStorage = secureStorage ?? throw new ArgumentNullException(nameof(secureStorage));
             UsePermanentSettings = true;
         }
 

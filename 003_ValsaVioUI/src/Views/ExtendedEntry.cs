@@ -177,9 +177,8 @@ namespace ValsaVio.UI.Views
                 return;
             }
 
-            // Writing the value back is a no-op through the property system. On iOS, however, it
-            // goes through the setter and throws.
-            entry.IsFocused = (bool)newvalue;
+            // Writing the value back is a no-op through the property system.
+            entry.SetIsFocusedProperty((bool)newvalue);
 
             // The focus events are raised only from here, so they fire only when the value
             // actually changes.

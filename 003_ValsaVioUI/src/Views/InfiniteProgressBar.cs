@@ -20,6 +20,7 @@ namespace ValsaVio.UI.Views
             propertyChanged: OnIsRunningChanged);
 
         private bool _animated;
+        private int _animationRun;
 
         public bool IsRunning
         {
@@ -84,9 +85,10 @@ namespace ValsaVio.UI.Views
             // is about 1.33 s per cycle. At tick 20 it is 1, and at tick 60 it is 0. Starting at
             // 45 gives sin(2π·45/80)/2+0.5 ≈ 0.31.
             short counter = 45;
+            var animationRun = ++_animationRun;
             Device.StartTimer(TimeSpan.FromMilliseconds(16.6), () =>
             {
-                if (_animated)
+                if (_animated && animationRun == _animationRun)
                 {
                     if (counter == 80)
                     {
@@ -99,7 +101,8 @@ namespace ValsaVio.UI.Views
                     return true; // True = Repeat again, False = Stop the timer
                 }
 
-                // Returning false ends the timer, so StopAnimation takes effect on the next tick.
+                // Returning false ends the timer, so StopAnimation takes effect on the next tick; a
+                // timer left behind by a newer start ends too.
                 return false;
             });
         }

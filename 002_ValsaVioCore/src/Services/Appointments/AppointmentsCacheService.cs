@@ -99,7 +99,7 @@ namespace ValsaVio.Core.Services.Appointments
             catch (Exception exception)
             {
                 // Failures are logged and returned as an error response rather than rethrown.
-                _logger.LogError("Cannot get appointments", exception);
+                _logger.LogError(exception, "Cannot get appointments");
                 return new ApiClientResponse<IList<AppointmentModel>, string>(exception.Message);
             }
         }

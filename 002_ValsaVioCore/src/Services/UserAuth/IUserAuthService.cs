@@ -18,8 +18,8 @@ namespace ValsaVio.Core.Services.UserAuth
         Task<bool> LogOutAsync();
         Task<(bool IsSuccess, string ErrorMessage)> ResetPasswordAsync(string email);
         /// <summary>
-        /// Returns the domain selected before the change and the new one, so the caller can tell
-        /// whether the domain changed.
+        /// Returns the newly selected domain, or the error that kept the old one; both are null when
+        /// the user cancelled.
         /// </summary>
         Task<(string Domain, string Error)> UpdateDomainAsync(System.Func<IEnumerable<string>, Task<string>> pickerFunc);
     }

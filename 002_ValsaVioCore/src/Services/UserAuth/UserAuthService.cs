@@ -109,7 +109,7 @@ namespace ValsaVio.Core.Services.UserAuth
                 // because the licence service returns that same instance.
                 if (license == LicenseModel.NoLicense) {
                     _log.LogWarning("User has no GPS Tracker license.");
-                    return (false, result?.Result ?? _localizedResources["UserAuthServiceErrorNoLicense"]);
+                    return (false, _localizedResources["UserAuthServiceErrorNoLicense"]);
                 }
 
                 //  Get user's domain
@@ -137,7 +137,7 @@ namespace ValsaVio.Core.Services.UserAuth
                 return (false, null);
             }
             catch (Exception ex) {
-                _log.LogWarning("Cannot execute login request", ex);
+                _log.LogWarning(ex, "Cannot execute login request");
                 return (false, ex.Message);
             }
             finally {

@@ -100,6 +100,8 @@ namespace ValsaVio.Core.ViewModels.Calendar
             try
             {
                 var result = await _absencesService.GetAbsenceCacheAsync(date, refresh);
+                // A load for a day that is no longer chosen is dropped; the newer load sets the list.
+                if (date.Date != CalendarDate.Date) return;
                 // A result that is neither ok nor has an error leaves the current list unchanged
                 // and shows nothing.
                 if (result.IsOk)
@@ -123,7 +125,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
             finally
             {
                 // Busy is cleared even when the service call throws.
-                IsBusy = false;
+                if (date.Date == CalendarDate.Date) IsBusy = false;
             }
         }
 

@@ -137,11 +137,13 @@ namespace ValsaVio.Core.ViewModels.Calendar
             try
             {
                 var response = await AppointmentsService.GetAllMyAppointments(date, refresh);
+                // A load for a day that is no longer chosen is dropped; the newer load sets the list.
+                if (date.Date != CalendarDate.Date) return;
                 // A response that is neither OK nor an error leaves the current list untouched and
                 // shows nothing.
                 if (response.IsOk)
                 {
-                    Log.LogDebug("Received {0} new appointment(s)", response.Data);
+                    Log.LogDebug("Received {0} new appointment(s)", response.Data.Count());
 
                     Appointments = response.Data.ToList();
                 }
@@ -152,7 +154,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
             }
             finally
             {
-                IsBusy = false;
+                if (date.Date == CalendarDate.Date) IsBusy = false;
             }
         }
 

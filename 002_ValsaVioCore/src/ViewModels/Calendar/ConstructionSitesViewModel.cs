@@ -118,6 +118,8 @@ namespace ValsaVio.Core.ViewModels.Calendar
             try
             {
                 var response = await _constructionSitesService.GetCacheAsync(date, refresh);
+                // A load for a day that is no longer chosen is dropped; the newer load sets the list.
+                if (date.Date != CalendarDate.Date) return;
                 if (response.IsOk)
                 {
                     var data = response.Data.ToList();
@@ -141,7 +143,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
             }
             finally
             {
-                IsBusy = false;
+                if (date.Date == CalendarDate.Date) IsBusy = false;
             }
         }
 

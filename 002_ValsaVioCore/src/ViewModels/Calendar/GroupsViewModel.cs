@@ -71,7 +71,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
                 SetProperty(ref _calendarDate, value.Date);
 
                 // Fire-and-forget load; two quick date changes can run overlapping loads, and
-                // whichever finishes last sets the items.
+                // only the one for the last chosen day sets the items.
                 AddWeeksAsync(value.Date, false).DiscardTask();
             }
         }
@@ -152,6 +152,8 @@ namespace ValsaVio.Core.ViewModels.Calendar
             try
             {
                 var response = await _groupsService.GetAllGroupItemsAsync(date, refresh);
+                // A load for a day that is no longer chosen is dropped; the newer load sets the list.
+                if (date.Date != CalendarDate.Date) return;
 
                 if (response.IsOk)
                 {
@@ -170,7 +172,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
             }
             finally
             {
-                IsBusy = false;
+                if (date.Date == CalendarDate.Date) IsBusy = false;
             }
         }
 

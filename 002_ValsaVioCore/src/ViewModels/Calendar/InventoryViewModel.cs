@@ -71,7 +71,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
 
                 SetProperty(ref _calendarDate, value.Date);
 
-                // Not awaited; overlapping loads may finish in any order and the last one wins.
+                // Not awaited; overlapping loads may finish in any order and the last chosen day wins.
                 AddWeeksAsync(value.Date, false).DiscardTask();
             }
         }
@@ -151,6 +151,8 @@ namespace ValsaVio.Core.ViewModels.Calendar
             try
             {
                 var response = await _inventoryService.GetAllInventoryDataAsync(date, refresh);
+                // A load for a day that is no longer chosen is dropped; the newer load sets the list.
+                if (date.Date != CalendarDate.Date) return;
 
                 if (response.IsOk)
                 {
@@ -169,7 +171,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
             }
             finally
             {
-                IsBusy = false;
+                if (date.Date == CalendarDate.Date) IsBusy = false;
             }
         }
 

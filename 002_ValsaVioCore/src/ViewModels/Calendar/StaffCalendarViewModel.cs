@@ -87,6 +87,8 @@ namespace ValsaVio.Core.ViewModels.Calendar
             try
             {
                 var response = await AppointmentsService.GetAllAppointments(date, _employee, refresh);
+                // A load for a day that is no longer chosen is dropped; the newer load sets the list.
+                if (date.Date != CalendarDate.Date) return;
 
                 if (response.IsOk)
                 {
@@ -101,7 +103,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
             }
             finally
             {
-                IsBusy = false;
+                if (date.Date == CalendarDate.Date) IsBusy = false;
             }
         }
     }

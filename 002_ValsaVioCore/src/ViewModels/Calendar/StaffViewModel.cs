@@ -129,6 +129,8 @@ namespace ValsaVio.Core.ViewModels.Calendar
             try
             {
                 var serviceResult = await _staffService.GetStaffCacheAsync(date, refresh);
+                // A load for a day that is no longer chosen is dropped; the newer load sets the list.
+                if (date.Date != CalendarDate.Date) return;
                 if (serviceResult.IsOk)
                 {
                     var staffData = serviceResult.Data.ToList();
@@ -151,7 +153,7 @@ namespace ValsaVio.Core.ViewModels.Calendar
             }
             finally
             {
-                IsBusy = false;
+                if (date.Date == CalendarDate.Date) IsBusy = false;
             }
         }
 

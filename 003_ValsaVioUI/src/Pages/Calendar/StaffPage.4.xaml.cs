@@ -16,11 +16,6 @@ namespace ValsaVio.UI.Pages.Calendar
     [Preserve(AllMembers = true)]
     public partial class StaffPage : MvxContentPage<StaffViewModel>, IAppLifecycleObserver
     {
-        public StaffPage()
-        {
-            InitializeComponent();
-        }
-
         protected override void OnViewModelSet()
         {
             switch (Device.RuntimePlatform)

@@ -298,7 +298,7 @@ namespace ValsaVio.UI.Pages.Calendar.Details
             LabelTime.FormattedText.Spans.Add(new Span
             {
                 Text = ViewModel.To.ToString("mm"),
-                FontSize = sFontSizeMedium,
+                FontSize = sFontSizeSmall,
                 FontAttributes = BooleanToFontAttributes.SimpleConvert<FontAttributes>(ViewModel.Fix)
             });
 

@@ -30,8 +30,8 @@ namespace ValsaVio.UI.Pages.Calendar.Details
                 return;
             }
 
-            // Unchanged sizes skip the resize, but base still runs.
-            if (_lastWidth == width && _lastHeight == height)
+            // Unchanged sizes skip the resize once the height is capped, but base still runs.
+            if (_lastWidth == width && _lastHeight == height && frameContent.HeightRequest > 0)
             {
                 base.OnSizeAllocated(width, height);
 
