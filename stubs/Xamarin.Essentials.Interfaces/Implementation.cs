@@ -3,9 +3,9 @@
 // VALSAVIO_DATA_DIR), secure storage, and a connectivity object that is only constructed.
 using System;
 using System.IO;
-using System.Threading.Tasks;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using Xamarin.Essentials.Interfaces;
 
 namespace Xamarin.Essentials.Implementation
