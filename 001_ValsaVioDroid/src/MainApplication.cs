@@ -45,8 +45,8 @@ namespace ValsaVio.Droid
             Platform.Init(this);
         }
 
-        public MainApplication(IntPtr handle, JniHandleOwnership transer)
-            : base(handle, transer)
+        public MainApplication(IntPtr handle, JniHandleOwnership transfer)
+            : base(handle, transfer)
         {
             
         }

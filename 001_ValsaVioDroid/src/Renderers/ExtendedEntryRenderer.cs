@@ -52,10 +52,10 @@ namespace ValsaVio.Droid.Renderers
             {
                 if (e.OldElement != null)
                 {
-                    ((ExtendedEntry)e.OldElement).ForceUnfocusRequested -= Element_FocusChangeRequested;
+                    ((ExtendedEntry)e.OldElement).ForceUnfocusRequested -= Element_ForceUnfocusRequested;
                 }
                 
-                ExtendedElement.ForceUnfocusRequested += Element_FocusChangeRequested;
+                ExtendedElement.ForceUnfocusRequested += Element_ForceUnfocusRequested;
             }
         }
 
@@ -183,7 +183,7 @@ namespace ValsaVio.Droid.Renderers
             {
                 if (ExtendedElement != null)
                 {
-                    ExtendedElement.ForceUnfocusRequested -= Element_FocusChangeRequested;
+                    ExtendedElement.ForceUnfocusRequested -= Element_ForceUnfocusRequested;
                 }
                 _isListeningAlready = false;
                 _defaultBackground = null;
@@ -221,7 +221,7 @@ namespace ValsaVio.Droid.Renderers
         /// <summary>
         /// Clears native focus and the keyboard, then syncs IsFocused on the Forms element.
         /// </summary>
-        private void Element_FocusChangeRequested(object sender, System.EventArgs e)
+        private void Element_ForceUnfocusRequested(object sender, System.EventArgs e)
         {
             Control.ClearFocus();
             Control.HideKeyboard();
