@@ -39,8 +39,8 @@ namespace ValsaVio.Core.Services.API
         public Task<LoginResponseModel> LogInAsync(LoginRequestModel request)
         {
             string url = _uriBuilder.UriForLogin;
-            var c = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
-            return _httpClientService.PerformPostAsync<LoginResponseModel>(new Uri(url), c, null, null, true);
+            var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+            return _httpClientService.PerformPostAsync<LoginResponseModel>(new Uri(url), content, null, null, true);
         }
 
         public Task<LicenseResponseModel> GetLicenseInfoAsync(string kundenNr, Guid userGuid)
@@ -52,9 +52,9 @@ namespace ValsaVio.Core.Services.API
         public Task<UserPasswordLostResponseModel> ResetPasswordAsync(UserPasswordLostRequestModel request)
         {
             string url = _uriBuilder.UriForPasswordReset;
-            var c = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+            var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
 
-            return _httpClientService.PerformPostAsync<UserPasswordLostResponseModel>(new Uri(url), c, null, null, true);
+            return _httpClientService.PerformPostAsync<UserPasswordLostResponseModel>(new Uri(url), content, null, null, true);
         }
 
         public Task<UsergroupResponseModel> GetUsergroupAsync(string kundenNr, string username, string password, string domain)
@@ -81,7 +81,7 @@ namespace ValsaVio.Core.Services.API
                 query.Add("LoadUnterhaltData", loadMaintenanceData.ToString());
             }
 
-            var ub = new RestApiUriBuilder
+            var uriBuilder = new RestApiUriBuilder
             {
                 EncodeMode = UrlEncodeMode.None,
                 WebServiceURI = webserviceUrl,
@@ -90,7 +90,7 @@ namespace ValsaVio.Core.Services.API
                 Query = query
             };
 
-            Uri uri = ub.ToUri();
+            Uri uri = uriBuilder.ToUri();
 
             return _httpClientService.PerformGetAsync<AppointmentsResponseModel>(uri, username, password, true);
         }
@@ -102,7 +102,7 @@ namespace ValsaVio.Core.Services.API
                 ["sFunction"] = function
             };
 
-            var ub = new RestApiUriBuilder
+            var uriBuilder = new RestApiUriBuilder
             {
                 EncodeMode = UrlEncodeMode.None,
                 WebServiceURI = webserviceUrl,
@@ -111,7 +111,7 @@ namespace ValsaVio.Core.Services.API
                 Query = query
             };
 
-            Uri uri = ub.ToUri();
+            Uri uri = uriBuilder.ToUri();
 
             return _httpClientService.PerformGetAsync<TResponse>(uri, username, password, true);
         }

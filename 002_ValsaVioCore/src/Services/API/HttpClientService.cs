@@ -15,9 +15,9 @@ namespace ValsaVio.Core.Services.API
         /// ~ .ctor
         public HttpClientService(IJsonConverterService jsonConverterService, INativeHttpAdapter httpAdapter)
         {
-            HttpMessageHandler nativeMessageHanlder = httpAdapter.HttpMessageHandler;
+            HttpMessageHandler nativeMessageHandler = httpAdapter.HttpMessageHandler;
 
-            this._httpClient = new HttpClient(nativeMessageHanlder);
+            this._httpClient = new HttpClient(nativeMessageHandler);
 
             this._httpClient.Timeout = httpAdapter.ServerTimeout;
             this._jsonConverterService = jsonConverterService;

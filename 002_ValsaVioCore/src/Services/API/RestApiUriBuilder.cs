@@ -63,19 +63,19 @@ namespace ValsaVio.Core.Services.API
             return this.ToUri().ToString();
         }
 
-        string CreateEncodedParameterFromPair(KeyValuePair<string, string> p)
+        string CreateEncodedParameterFromPair(KeyValuePair<string, string> pair)
         {
-            return string.Format("{0}={1}", p.Key, HttpUtility.UrlEncode(p.Value));
+            return string.Format("{0}={1}", pair.Key, HttpUtility.UrlEncode(pair.Value));
         }
 
-        string CreateEscapedParameterFromPair(KeyValuePair<string, string> p)
+        string CreateEscapedParameterFromPair(KeyValuePair<string, string> pair)
         {
-            return string.Format("{0}={1}", p.Key, Uri.EscapeUriString(p.Value));
+            return string.Format("{0}={1}", pair.Key, Uri.EscapeUriString(pair.Value));
         }
 
-        string CreateEscapedDataParameterFromPair(KeyValuePair<string, string> p)
+        string CreateEscapedDataParameterFromPair(KeyValuePair<string, string> pair)
         {
-            return string.Format("{0}={1}", p.Key, Uri.EscapeDataString(p.Value));
+            return string.Format("{0}={1}", pair.Key, Uri.EscapeDataString(pair.Value));
         }
 
         Uri CreateEncodedUri(IList<string> queryParams)
@@ -104,19 +104,19 @@ namespace ValsaVio.Core.Services.API
                     throw new NotSupportedException($"Service {ServiceVersion} is not supported");
             }
 
-            var u = new UriBuilder(url)
+            var uriBuilder = new UriBuilder(url)
             {
                 Query = string.Join("&", queryParams)
             };
 
-            Uri uri = u.Uri;
+            Uri uri = uriBuilder.Uri;
 
             return uri;
         }
 
-        string CreateUnencodedParameterFromPair(KeyValuePair<string, string> p)
+        string CreateUnencodedParameterFromPair(KeyValuePair<string, string> pair)
         {
-            return p.Key + "=" + p.Value;
+            return pair.Key + "=" + pair.Value;
         }
 
         Uri CreateUnencodedUri(IList<string> queryParams)

@@ -49,9 +49,9 @@ namespace ValsaVio.Core.Services.API
 
         public async Task<bool> IsExtendedInventoryInfoAvailableAsync()
         {
-            bool r = await GetHandshakeDataAsync();
+            bool hasHandshake = await GetHandshakeDataAsync();
 
-            return r && this._cache?.SeldenorMobileDataVersion >= 20190702;
+            return hasHandshake && this._cache?.SeldenorMobileDataVersion >= 20190702;
         }
 
         private async Task<bool> GetHandshakeDataAsync()
@@ -64,10 +64,10 @@ namespace ValsaVio.Core.Services.API
                 {
                     return true;
                 }
-                HandshakeResponseModel r = await this._clientIdProvider.GetHandshakeDataAsync();
-                if (r.IsSuccess)
+                HandshakeResponseModel handshake = await this._clientIdProvider.GetHandshakeDataAsync();
+                if (handshake.IsSuccess)
                 {
-                    this._cache = r;
+                    this._cache = handshake;
 
                     return true;
                 }
@@ -87,9 +87,9 @@ namespace ValsaVio.Core.Services.API
 
         public async Task<bool> IsAppointmentGroupsFeatureAvailableAsync()
         {
-            bool r = await GetHandshakeDataAsync();
+            bool hasHandshake = await GetHandshakeDataAsync();
 
-            return r && this._cache?.SeldenorMobileDataVersion >= 20191010;
+            return hasHandshake && this._cache?.SeldenorMobileDataVersion >= 20191010;
         }
     }
 }

@@ -41,12 +41,12 @@ namespace ValsaVio.Core.Services.API
 
                 clientId = Guid.NewGuid();
                 // Handshake
-                HandshakeResponseModel r = await _httpClientService.PerformGetAsync<HandshakeResponseModel>(GetSessionRequestUri(clientId));
-                if (r == null)
+                HandshakeResponseModel handshake = await _httpClientService.PerformGetAsync<HandshakeResponseModel>(GetSessionRequestUri(clientId));
+                if (handshake == null)
                     throw new Exception("Unable to obtain client ID");
 
-                if (r.ReturnCode != 0)
-                    throw new Exception(message: r.Message ?? r.Result);
+                if (handshake.ReturnCode != 0)
+                    throw new Exception(message: handshake.Message ?? handshake.Result);
 
                 _settingsAdapter.SetWebApiClientId(_settingsAdapter.SeldenorDomain, clientId);
                 return clientId;
@@ -67,12 +67,12 @@ namespace ValsaVio.Core.Services.API
                 {
                     clientId = Guid.NewGuid();
                 }
-                HandshakeResponseModel r = await _httpClientService.PerformGetAsync<HandshakeResponseModel>(GetSessionRequestUri(clientId));
-                if (r != null && r.ReturnCode == 0)
+                HandshakeResponseModel handshake = await _httpClientService.PerformGetAsync<HandshakeResponseModel>(GetSessionRequestUri(clientId));
+                if (handshake != null && handshake.ReturnCode == 0)
                 {
                     _settingsAdapter.SetWebApiClientId(_settingsAdapter.SeldenorDomain, clientId);
                 }
-                return r;
+                return handshake;
             }
             finally
             {
@@ -82,7 +82,7 @@ namespace ValsaVio.Core.Services.API
 
         private Uri GetSessionRequestUri(Guid clientId)
         {
-            var ub = new RestApiUriBuilder
+            var uriBuilder = new RestApiUriBuilder
             {
                 EncodeMode = UrlEncodeMode.EscapedDataString,
                 ServiceVersion = SeldenorWebServiceVersion.WebAPIv2,
@@ -103,7 +103,7 @@ namespace ValsaVio.Core.Services.API
                     ["sOSVersion"] = _deviceInfoAdapter.OSInfo.Version.ToString()
                 }
             };
-            Uri uri = ub.ToUri();
+            Uri uri = uriBuilder.ToUri();
             return uri;
         }
     }
