@@ -52,8 +52,7 @@ namespace ValsaVio.Core.Services.API
 
             using (Stream stream = await response.Content.ReadAsStreamAsync())
             {
-                T result = this._jsonConverterService.Deserialize<T>(stream);
-                return result;
+                return this._jsonConverterService.Deserialize<T>(stream);
             }
         }
 
@@ -74,9 +73,7 @@ namespace ValsaVio.Core.Services.API
 
             using (Stream stream = await response.Content.ReadAsStreamAsync())
             {
-                T result = _jsonConverterService.Deserialize<T>(stream);
-
-                return result;
+                return _jsonConverterService.Deserialize<T>(stream);
             }
         }
 
@@ -96,9 +93,7 @@ namespace ValsaVio.Core.Services.API
                 response.EnsureSuccessStatusCode();
             }
 
-            Stream data = await response.Content.ReadAsStreamAsync();
-
-            return data;
+            return await response.Content.ReadAsStreamAsync();
         }
 
         public async Task<HttpResponseMessage> GetHttpResponseAsync(System.Uri requestUri, string username = null, string password = null, bool throwOnUnsuccessfulStatusCode = false)
@@ -110,14 +105,14 @@ namespace ValsaVio.Core.Services.API
                 request.Headers.Authorization = GetAuthHeader(username, password);
             }
 
-            HttpResponseMessage data = await this._httpClient.SendAsync(request);
+            HttpResponseMessage response = await this._httpClient.SendAsync(request);
 
             if (throwOnUnsuccessfulStatusCode)
             {
-                data.EnsureSuccessStatusCode();
+                response.EnsureSuccessStatusCode();
             }
 
-            return data;
+            return response;
         }
     }
 }

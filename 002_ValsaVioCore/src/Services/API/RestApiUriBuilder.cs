@@ -53,9 +53,7 @@ namespace ValsaVio.Core.Services.API
             }
             var queryParams = this.Query.Select(paramFormatter).ToList();
 
-            Uri uri = createUri(queryParams);
-
-            return uri;
+            return createUri(queryParams);
         }
 
         public override string ToString()
@@ -109,9 +107,7 @@ namespace ValsaVio.Core.Services.API
                 Query = string.Join("&", queryParams)
             };
 
-            Uri uri = uriBuilder.Uri;
-
-            return uri;
+            return uriBuilder.Uri;
         }
 
         string CreateUnencodedParameterFromPair(KeyValuePair<string, string> pair)
@@ -165,9 +161,7 @@ namespace ValsaVio.Core.Services.API
                 }
             }
 
-            Uri url = new Uri(buffer.ToString());
-
-            return url;
+            return new Uri(buffer.ToString());
         }
     }
 }

@@ -103,8 +103,7 @@ namespace ValsaVio.Core.Services.API
                     ["sOSVersion"] = _deviceInfoAdapter.OSInfo.Version.ToString()
                 }
             };
-            Uri uri = uriBuilder.ToUri();
-            return uri;
+            return uriBuilder.ToUri();
         }
     }
 }
