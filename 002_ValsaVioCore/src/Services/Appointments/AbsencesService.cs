@@ -19,13 +19,13 @@ namespace ValsaVio.Core.Services.Appointments
     public class AbsencesService : IAbsencesService
     {
         private readonly IMvxViewModelLoader _viewModelLoader;
-        private readonly IAppointmentsCacheService _appointmentsService;
+        private readonly IAppointmentsCacheService _appointmentsCacheService;
         private readonly ILogger<AbsencesService> _logger;
 
-        public AbsencesService(IMvxViewModelLoader viewModelLoader, IAppointmentsCacheService appointmentsService, ILogger<AbsencesService> logger)
+        public AbsencesService(IMvxViewModelLoader viewModelLoader, IAppointmentsCacheService appointmentsCacheService, ILogger<AbsencesService> logger)
         {
             _viewModelLoader = viewModelLoader;
-            _appointmentsService = appointmentsService;
+            _appointmentsCacheService = appointmentsCacheService;
             _logger = logger;
         }
 
@@ -35,7 +35,7 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // Loads or reuses the whole week containing the day, so the cache holds the day
                 // before it is filtered.
-                var requestResult = await _appointmentsService.GetWeeklyAppointmentsAsync(day, refresh);
+                var requestResult = await _appointmentsCacheService.GetWeeklyAppointmentsAsync(day, refresh);
                 if (requestResult.HasError)
                 {
                     return new ApiClientResponse<IEnumerable<IMvxViewModel>, string>(requestResult.Error);
@@ -44,7 +44,7 @@ namespace ValsaVio.Core.Services.Appointments
                 _logger.LogDebug("Cache contains {0} appointment(s)", requestResult.Data);
                 // Matches only when day has no time part, because it is compared with the
                 // appointment's date at midnight.
-                var cache = _appointmentsService.Cache.Where(next => next.Datum.Date == day && next.IsAbsenceModel());
+                var cache = _appointmentsCacheService.Cache.Where(next => next.Datum.Date == day && next.IsAbsenceModel());
                 var absenceItems = cache.Select(next => _viewModelLoader.LoadViewModel(new MvxViewModelRequest<AbsenceViewModel>(), next, null, null) as AbsenceViewModel);
                 // Groups by LSTA so each group becomes one header plus its items, in ascending key
                 // order.

@@ -20,13 +20,13 @@ namespace ValsaVio.Core.Services.Appointments
     public class AppointmentsService : IAppointmentsService
     {
         private readonly IMvxViewModelLoader _viewModelLoader;
-        private readonly IAppointmentsCacheService _appointmentsService;
+        private readonly IAppointmentsCacheService _appointmentsCacheService;
         private readonly ILogger<AppointmentsService> _logger;
 
-        public AppointmentsService(IMvxViewModelLoader viewModelLoader, IAppointmentsCacheService appointmentsService, ILogger<AppointmentsService> logger)
+        public AppointmentsService(IMvxViewModelLoader viewModelLoader, IAppointmentsCacheService appointmentsCacheService, ILogger<AppointmentsService> logger)
         {
             _viewModelLoader = viewModelLoader;
-            _appointmentsService = appointmentsService;
+            _appointmentsCacheService = appointmentsCacheService;
             _logger = logger;
         }
 
@@ -36,7 +36,7 @@ namespace ValsaVio.Core.Services.Appointments
             return Task.Run(async () =>
             {
                 // Makes sure the week containing day is cached, reloading it when refresh is set.
-                var requestResult = await _appointmentsService.GetWeeklyAppointmentsAsync(day, refresh);
+                var requestResult = await _appointmentsCacheService.GetWeeklyAppointmentsAsync(day, refresh);
                 if (requestResult.HasError)
                 {
                     return new ApiClientResponse<IEnumerable<AppointmentViewModel>, string>(requestResult.Error);
@@ -44,7 +44,7 @@ namespace ValsaVio.Core.Services.Appointments
 
                 _logger.LogDebug("Cache contains {0} appointment(s)", requestResult.Data);
                 // Filters across every cached week, not only the week of day.
-                var cache = _appointmentsService.Cache.Where(next => next.IsMyAppointment);
+                var cache = _appointmentsCacheService.Cache.Where(next => next.IsMyAppointment);
                 // The sequence is lazy, so the view models are created when the caller enumerates
                 // it.
                 var result = cache.Select(next => _viewModelLoader.LoadViewModel(new MvxViewModelRequest<AppointmentViewModel>(), next, null, null) as AppointmentViewModel);
@@ -57,7 +57,7 @@ namespace ValsaVio.Core.Services.Appointments
         {
             return Task.Run(async () =>
             {
-                var requestResult = await _appointmentsService.GetWeeklyAppointmentsAsync(day, refresh);
+                var requestResult = await _appointmentsCacheService.GetWeeklyAppointmentsAsync(day, refresh);
                 if (requestResult.HasError)
                 {
                     return new ApiClientResponse<IEnumerable<AppointmentViewModel>, string>(requestResult.Error);
@@ -66,7 +66,7 @@ namespace ValsaVio.Core.Services.Appointments
                 _logger.LogDebug("Cache contains {0} appointment(s)", requestResult.Data);
                 // Selects appointments whose Bezeichnung exactly equals employee. The match is
                 // case-sensitive and covers every cached week.
-                var result = _appointmentsService.Cache.Where(next => next.Bezeichnung == employee).Select(next => _viewModelLoader.LoadViewModel(new MvxViewModelRequest<AppointmentViewModel>(), next, null, null) as AppointmentViewModel);
+                var result = _appointmentsCacheService.Cache.Where(next => next.Bezeichnung == employee).Select(next => _viewModelLoader.LoadViewModel(new MvxViewModelRequest<AppointmentViewModel>(), next, null, null) as AppointmentViewModel);
 
                 return new ApiClientResponse<IEnumerable<AppointmentViewModel>, string>(result);
             });

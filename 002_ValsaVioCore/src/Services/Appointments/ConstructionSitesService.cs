@@ -14,15 +14,15 @@ namespace ValsaVio.Core.Services.Appointments
     public class ConstructionSitesService : IConstructionSitesService
     {
         private readonly IMvxViewModelLoader _viewModelLoader;
-        private readonly IAppointmentsCacheService _appointmentsService;
+        private readonly IAppointmentsCacheService _appointmentsCacheService;
         private readonly ILogger<ConstructionSitesService> _logger;
 
         public ConstructionSitesService(IMvxViewModelLoader viewModelLoader,
-            IAppointmentsCacheService appointmentsService,
+            IAppointmentsCacheService appointmentsCacheService,
             ILogger<ConstructionSitesService> logger)
         {
             _viewModelLoader = viewModelLoader;
-            _appointmentsService = appointmentsService;
+            _appointmentsCacheService = appointmentsCacheService;
             _logger = logger;
         }
 
@@ -34,7 +34,7 @@ namespace ValsaVio.Core.Services.Appointments
         {
             return Task.Run(async () =>
             {
-                var result = await _appointmentsService.GetWeeklyAppointmentsAsync(day, refresh);
+                var result = await _appointmentsCacheService.GetWeeklyAppointmentsAsync(day, refresh);
                 if (result.HasError)
                     return new ApiClientResponse<IEnumerable<IMvxViewModel>, string>(result.Error);
 
@@ -42,7 +42,7 @@ namespace ValsaVio.Core.Services.Appointments
 
                 // Sites are compared by Datum.Date to the day as passed, so a day with a time part
                 // matches nothing and the list comes back empty.
-                var models = _appointmentsService.Cache
+                var models = _appointmentsCacheService.Cache
                     .Where(next => next.Datum.Date == day && next.IsConstructionSiteModel())
                     .GroupBy(next => next.PrjDescr)
                     .OrderBy(next => next.Key)

@@ -13,15 +13,15 @@ namespace ValsaVio.Core.Services.Appointments
     public class EventsService : IEventsService
     {
         private readonly IMvxViewModelLoader _viewModelLoader;
-        private readonly IAppointmentsCacheService _appointmentsService;
+        private readonly IAppointmentsCacheService _appointmentsCacheService;
         private readonly ILogger<EventsService> _logger;
 
         public EventsService(IMvxViewModelLoader viewModelLoader,
-            IAppointmentsCacheService appointmentsService,
+            IAppointmentsCacheService appointmentsCacheService,
             ILogger<EventsService> logger)
         {
             _viewModelLoader = viewModelLoader;
-            _appointmentsService = appointmentsService;
+            _appointmentsCacheService = appointmentsCacheService;
             _logger = logger;
         }
 
@@ -29,7 +29,7 @@ namespace ValsaVio.Core.Services.Appointments
         {
             // Callers get an empty list instead of an error when the appointment is not in the
             // cache, so the lookup below always starts from a cached entry.
-            if (!_appointmentsService.Cache.Contains(appointment))
+            if (!_appointmentsCacheService.Cache.Contains(appointment))
             {
                 _logger.LogError("This appointment is not in the cache");
                 return Task.FromResult((IList<EventItemViewModel>) new List<EventItemViewModel>(0));
@@ -39,7 +39,7 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // Datum is compared exactly, time included, so only events whose Datum equals the
                 // appointment's match; the list is ordered by appointment time.
-                var events = _appointmentsService.Cache
+                var events = _appointmentsCacheService.Cache
                     .Where(next => next.AuftrNr == appointment.AuftrNr
                                    && next.Datum == appointment.Datum
                                    && next.IsEventModel())
@@ -53,7 +53,7 @@ namespace ValsaVio.Core.Services.Appointments
 
         public Task<IList<EventItemViewModel>> GetEventsForGroupAsync(AppointmentsResponseModel.AppointmentModel appointment)
         {
-            if (!_appointmentsService.Cache.Contains(appointment))
+            if (!_appointmentsCacheService.Cache.Contains(appointment))
             {
                 _logger.LogError("This appointment is not in the cache");
                 return Task.FromResult((IList<EventItemViewModel>) new List<EventItemViewModel>(0));
@@ -71,7 +71,7 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // Events here are matched by group and date only, so one group can gather events
                 // from several orders.
-                var events = _appointmentsService.Cache
+                var events = _appointmentsCacheService.Cache
                     .Where(next => next.Datum == appointment.Datum
                                    && next.IDAppGruppe == appointment.IDAppGruppe
                                    && next.IsEventModel())

@@ -13,15 +13,15 @@ namespace ValsaVio.Core.Services.Appointments
     public class ExternalServicesService : IExternalServicesService
     {
         private readonly IMvxViewModelLoader _viewModelLoader;
-        private readonly IAppointmentsCacheService _appointmentsService;
+        private readonly IAppointmentsCacheService _appointmentsCacheService;
         private readonly ILogger<ExternalServicesService> _logger;
 
         public ExternalServicesService(IMvxViewModelLoader viewModelLoader,
-            IAppointmentsCacheService appointmentsService,
+            IAppointmentsCacheService appointmentsCacheService,
             ILogger<ExternalServicesService> logger)
         {
             _viewModelLoader = viewModelLoader;
-            _appointmentsService = appointmentsService;
+            _appointmentsCacheService = appointmentsCacheService;
             _logger = logger;
         }
 
@@ -32,7 +32,7 @@ namespace ValsaVio.Core.Services.Appointments
         /// </summary>
         public Task<IList<ExternalServiceItemViewModel>> GetExternalServicesAsync(AppointmentsResponseModel.AppointmentModel appointment)
         {
-            if (!_appointmentsService.Cache.Contains(appointment))
+            if (!_appointmentsCacheService.Cache.Contains(appointment))
             {
                 _logger.LogError("This appointment is not in the cache");
                 return Task.FromResult((IList<ExternalServiceItemViewModel>) new List<ExternalServiceItemViewModel>(0));
@@ -42,7 +42,7 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // Each match is wrapped in a new item view model through the loader, so every call
                 // returns fresh items, not the ones from a previous call.
-                var externalServices = _appointmentsService.Cache
+                var externalServices = _appointmentsCacheService.Cache
                     .Where(next => next.AuftrNr == appointment.AuftrNr
                                    && next.Datum == appointment.Datum
                                    && next.IsExternalServiceModel())
@@ -56,7 +56,7 @@ namespace ValsaVio.Core.Services.Appointments
 
         public Task<IList<ExternalServiceItemViewModel>> GetExternalServicesForGroupAsync(AppointmentsResponseModel.AppointmentModel appointment)
         {
-            if (!_appointmentsService.Cache.Contains(appointment))
+            if (!_appointmentsCacheService.Cache.Contains(appointment))
             {
                 _logger.LogError("This appointment is not in the cache");
                 return Task.FromResult((IList<ExternalServiceItemViewModel>) new List<ExternalServiceItemViewModel>(0));
@@ -74,7 +74,7 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // Unlike the per-order lookup, AuftrNr is not compared here, so external services
                 // from every order in the group on that Datum are included.
-                var externalServices = _appointmentsService.Cache
+                var externalServices = _appointmentsCacheService.Cache
                     .Where(next => next.Datum == appointment.Datum
                                    && next.IDAppGruppe == appointment.IDAppGruppe
                                    && next.IsExternalServiceModel())

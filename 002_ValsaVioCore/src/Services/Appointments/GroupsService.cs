@@ -19,13 +19,13 @@ namespace ValsaVio.Core.Services.Appointments
     public class GroupsService : IGroupsService
     {
         readonly IMvxViewModelLoader _viewModelLoader;
-        readonly IAppointmentsCacheService _appointmentsService;
+        readonly IAppointmentsCacheService _appointmentsCacheService;
         readonly ILogger<GroupsService> _logger;
 
-        public GroupsService(IMvxViewModelLoader viewModelLoader, IAppointmentsCacheService appointmentsService, ILogger<GroupsService> logger)
+        public GroupsService(IMvxViewModelLoader viewModelLoader, IAppointmentsCacheService appointmentsCacheService, ILogger<GroupsService> logger)
         {
             _viewModelLoader = viewModelLoader;
-            _appointmentsService = appointmentsService;
+            _appointmentsCacheService = appointmentsCacheService;
             _logger = logger;
         }
 
@@ -37,7 +37,7 @@ namespace ValsaVio.Core.Services.Appointments
         {
             return Task.Run(async () =>
             {
-                var response = await _appointmentsService.GetWeeklyAppointmentsAsync(day, refresh);
+                var response = await _appointmentsCacheService.GetWeeklyAppointmentsAsync(day, refresh);
 
                 if (response.HasError)
                 {
@@ -49,7 +49,7 @@ namespace ValsaVio.Core.Services.Appointments
                 // The Where, OrderBy and Select are lazy. The cache is read and a new view model
                 // is loaded for each entry every time the result is enumerated, not when the task
                 // completes.
-                var appointments = _appointmentsService.Cache.Where(next => next.Typ == AppointmentType.Gruppe || next.IsNoteModelForGroups()).OrderBy(next => next.Bezeichnung);
+                var appointments = _appointmentsCacheService.Cache.Where(next => next.Typ == AppointmentType.Gruppe || next.IsNoteModelForGroups()).OrderBy(next => next.Bezeichnung);
                 return new ApiClientResponse<IEnumerable<AppointmentViewModel>, string>(appointments.Select(next =>
                     (AppointmentViewModel)_viewModelLoader.LoadViewModel(new MvxViewModelRequest<AppointmentViewModel>(), next, null, null)));
             });
@@ -65,7 +65,7 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // The week is fetched or refreshed before the group id is checked. An empty id
                 // therefore still triggers the load and can still surface its error.
-                var response = await _appointmentsService.GetWeeklyAppointmentsAsync(model.Datum, refresh);
+                var response = await _appointmentsCacheService.GetWeeklyAppointmentsAsync(model.Datum, refresh);
                 if (response.HasError)
                 {
                     return new ApiClientResponse<IEnumerable<AppointmentViewModel>, string>(response.Error);
@@ -83,7 +83,7 @@ namespace ValsaVio.Core.Services.Appointments
 
                 // Like the group list, this result is unordered and evaluated lazily against the
                 // cache at enumeration time.
-                var appointments = _appointmentsService.Cache.Where(next => next.IDAppGruppe == model.IDAppGruppe && (next.IsStaffModel() || next.IsInventoryModel() || next.IsExternalServiceModel() || next.IsEventModel()));
+                var appointments = _appointmentsCacheService.Cache.Where(next => next.IDAppGruppe == model.IDAppGruppe && (next.IsStaffModel() || next.IsInventoryModel() || next.IsExternalServiceModel() || next.IsEventModel()));
                 return new ApiClientResponse<IEnumerable<AppointmentViewModel>, string>(appointments.Select(next =>
                     (AppointmentViewModel)_viewModelLoader.LoadViewModel(new MvxViewModelRequest<AppointmentViewModel>(), next, null, null)));
             });

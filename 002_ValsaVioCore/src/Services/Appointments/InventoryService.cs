@@ -20,12 +20,12 @@ namespace ValsaVio.Core.Services.Appointments
     {
         readonly IMvxViewModelLoader _viewModelLoader;
         readonly ILogger<InventoryService> _logger;
-        readonly IAppointmentsCacheService _appointmentsService;
+        readonly IAppointmentsCacheService _appointmentsCacheService;
 
-        public InventoryService(IMvxViewModelLoader viewModelLoader, IAppointmentsCacheService appointmentsService, ILogger<InventoryService> logger)
+        public InventoryService(IMvxViewModelLoader viewModelLoader, IAppointmentsCacheService appointmentsCacheService, ILogger<InventoryService> logger)
         {
             _viewModelLoader = viewModelLoader;
-            _appointmentsService = appointmentsService;
+            _appointmentsCacheService = appointmentsCacheService;
             _logger = logger;
         }
 
@@ -38,7 +38,7 @@ namespace ValsaVio.Core.Services.Appointments
         {
             // Contains runs synchronously on the caller's thread before any task starts. A missing
             // appointment yields a completed task with an empty list, not an error.
-            if (!_appointmentsService.Cache.Contains(appointment))
+            if (!_appointmentsCacheService.Cache.Contains(appointment))
             {
                 _logger.LogError("This appointment is not in the cache");
                 return Task.FromResult<IList<InventoryItemViewModel>>(new List<InventoryItemViewModel>(0));
@@ -48,7 +48,7 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // ToList runs inside Task.Run, so every view model is loaded on the worker thread
                 // and the returned list does not change when the cache does later.
-                return (from next in _appointmentsService.Cache.Where(next => next.AuftrNr == appointment.AuftrNr && next.Datum == appointment.Datum && next.IsInventoryModel()).OrderByAppointmentTime()
+                return (from next in _appointmentsCacheService.Cache.Where(next => next.AuftrNr == appointment.AuftrNr && next.Datum == appointment.Datum && next.IsInventoryModel()).OrderByAppointmentTime()
                                                   select (InventoryItemViewModel)_viewModelLoader.LoadViewModel(new MvxViewModelRequest<InventoryItemViewModel>(), next, null, null)).ToList();
             });
         }
@@ -62,7 +62,7 @@ namespace ValsaVio.Core.Services.Appointments
         {
             return Task.Run(async () =>
             {
-                var response = await _appointmentsService.GetWeeklyAppointmentsAsync(day, refresh);
+                var response = await _appointmentsCacheService.GetWeeklyAppointmentsAsync(day, refresh);
                 if (response.HasError)
                 {
                     return new ApiClientResponse<IEnumerable<InventoryItemViewModel>, string>(response.Error);
@@ -70,7 +70,7 @@ namespace ValsaVio.Core.Services.Appointments
 
                 _logger.LogDebug("Cache contains {0} appointment(s)", response.Data);
 
-                var inventories = _appointmentsService.Cache.Where(next => next.IsInventoryModel());
+                var inventories = _appointmentsCacheService.Cache.Where(next => next.IsInventoryModel());
                 return new ApiClientResponse<IEnumerable<InventoryItemViewModel>, string>(inventories.Select(next =>
                     (InventoryItemViewModel)_viewModelLoader.LoadViewModel(new MvxViewModelRequest<InventoryItemViewModel>(), next, null, null)));
             });
@@ -82,7 +82,7 @@ namespace ValsaVio.Core.Services.Appointments
         /// </summary>
         public Task<IList<InventoryItemViewModel>> GetInventoryDataForConstructionSiteAsync(AppointmentModel appointment)
         {
-            if (!_appointmentsService.Cache.Contains(appointment))
+            if (!_appointmentsCacheService.Cache.Contains(appointment))
             {
                 _logger.LogError("This appointment is not in the cache");
                 return Task.FromResult<IList<InventoryItemViewModel>>(new List<InventoryItemViewModel>(0));
@@ -90,7 +90,7 @@ namespace ValsaVio.Core.Services.Appointments
 
             return Task.Run<IList<InventoryItemViewModel>>(() =>
             {
-                return (from next in _appointmentsService.Cache.Where(next => next.Datum == appointment.Datum && next.PrjDescr == appointment.PrjDescr && next.IsInventoryModel()).OrderByAppointmentTime()
+                return (from next in _appointmentsCacheService.Cache.Where(next => next.Datum == appointment.Datum && next.PrjDescr == appointment.PrjDescr && next.IsInventoryModel()).OrderByAppointmentTime()
                         select (InventoryItemViewModel)_viewModelLoader.LoadViewModel(new MvxViewModelRequest<InventoryItemViewModel>(), next, null, null)).ToList();
             });
         }
@@ -101,7 +101,7 @@ namespace ValsaVio.Core.Services.Appointments
         /// </summary>
         public Task<IList<InventoryItemViewModel>> GetInventoryDataForGroupAsync(AppointmentModel appointment)
         {
-            if (!_appointmentsService.Cache.Contains(appointment))
+            if (!_appointmentsCacheService.Cache.Contains(appointment))
             {
                 _logger.LogError("This appointment is not in the cache");
                 return Task.FromResult<IList<InventoryItemViewModel>>(new List<InventoryItemViewModel>(0));
@@ -116,7 +116,7 @@ namespace ValsaVio.Core.Services.Appointments
 
             return Task.Run<IList<InventoryItemViewModel>>(() =>
             {
-                return (from next in _appointmentsService.Cache.Where(next => next.Datum == appointment.Datum && next.IDAppGruppe == appointment.IDAppGruppe && next.IsInventoryModel()).OrderByAppointmentTime()
+                return (from next in _appointmentsCacheService.Cache.Where(next => next.Datum == appointment.Datum && next.IDAppGruppe == appointment.IDAppGruppe && next.IsInventoryModel()).OrderByAppointmentTime()
                         select (InventoryItemViewModel)_viewModelLoader.LoadViewModel(new MvxViewModelRequest<InventoryItemViewModel>(), next, null, null)).ToList();
             });
         }

@@ -18,13 +18,13 @@ namespace ValsaVio.Core.Services.Appointments
     public class StaffService : IStaffService
     {
         private readonly IMvxViewModelLoader _viewModelLoader;
-        private readonly IAppointmentsCacheService _appointmentsService;
+        private readonly IAppointmentsCacheService _appointmentsCacheService;
         private readonly ILogger<StaffService> _logger;
 
-        public StaffService(IMvxViewModelLoader viewModelLoader, IAppointmentsCacheService appointmentsService, ILogger<StaffService> logger)
+        public StaffService(IMvxViewModelLoader viewModelLoader, IAppointmentsCacheService appointmentsCacheService, ILogger<StaffService> logger)
         {
             _viewModelLoader = viewModelLoader;
-            _appointmentsService = appointmentsService;
+            _appointmentsCacheService = appointmentsCacheService;
             _logger = logger;
         }
         
@@ -36,7 +36,7 @@ namespace ValsaVio.Core.Services.Appointments
         {
             // Lookups only make sense for an appointment held in the cache; otherwise an empty
             // list is returned at once without starting a background task.
-            if (!_appointmentsService.Cache.Contains(appointment))
+            if (!_appointmentsCacheService.Cache.Contains(appointment))
             {
                 _logger.LogError("This appointment is not in the cache");
                 return Task.FromResult((IList<StaffItemViewModel>) new List<StaffItemViewModel>(0));
@@ -49,7 +49,7 @@ namespace ValsaVio.Core.Services.Appointments
                 {
                     // For an absence only the user's own staff entries on the same order number
                     // and date are returned, sorted by time alone.
-                    return _appointmentsService.Cache
+                    return _appointmentsCacheService.Cache
                         .Where(next => next.AuftrNr == appointment.AuftrNr 
                                        && next.Datum == appointment.Datum 
                                        && next.IsStaffModel() 
@@ -61,7 +61,7 @@ namespace ValsaVio.Core.Services.Appointments
 
                 // Booleans sort false first, so ordering by the negated flag puts the user's own
                 // entries ahead of everyone else's before the time ordering applies.
-                return _appointmentsService.Cache
+                return _appointmentsCacheService.Cache
                     .Where(next => next.AuftrNr == appointment.AuftrNr 
                                    && next.Datum == appointment.Datum 
                                    && next.IsStaffModel())
@@ -76,7 +76,7 @@ namespace ValsaVio.Core.Services.Appointments
         {
             return Task.Run(async () =>
             {
-                var appointments = await _appointmentsService.GetWeeklyAppointmentsAsync(day, refresh);
+                var appointments = await _appointmentsCacheService.GetWeeklyAppointmentsAsync(day, refresh);
                 // A failed weekly load passes its error through unchanged instead of building the
                 // grouped list.
                 if (appointments.HasError)
@@ -89,7 +89,7 @@ namespace ValsaVio.Core.Services.Appointments
                 // The weekly load fills the cache that is read here; this selection is lazy and
                 // only runs when the grouping enumerates it. Entries are compared by calendar date
                 // only, so any time part in the requested day makes nothing match.
-                var absences = _appointmentsService.Cache
+                var absences = _appointmentsCacheService.Cache
                     .Where(next => next.Datum.Date == day && next.IsStaffModel())
                     .Select(next => (StaffItemViewModel)_viewModelLoader.LoadViewModel(new MvxViewModelRequest<StaffItemViewModel>(), next, null, null));
 
@@ -99,7 +99,7 @@ namespace ValsaVio.Core.Services.Appointments
         
         public Task<IList<IMvxViewModel>> GetStaffDataForConstructionSiteAsync(AppointmentModel appointment)
         {
-            if (!_appointmentsService.Cache.Contains(appointment))
+            if (!_appointmentsCacheService.Cache.Contains(appointment))
             {
                 _logger.LogError("This appointment is not in the cache");
                 return Task.FromResult((IList<IMvxViewModel>) new List<IMvxViewModel>(0));
@@ -109,7 +109,7 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // Staff on the same site are matched by project description and exact date, not by
                 // order number.
-                var results = _appointmentsService.Cache
+                var results = _appointmentsCacheService.Cache
                     .Where(next => next.Datum == appointment.Datum && next.PrjDescr == appointment.PrjDescr && next.IsStaffModel())
                     .OrderBy(next => !next.IsMyAppointment)
                     .ThenByAppointmentTime()
@@ -121,7 +121,7 @@ namespace ValsaVio.Core.Services.Appointments
 
         public Task<IList<StaffItemViewModel>> GetStaffDataForGroupAsync(AppointmentModel appointment)
         {
-            if (!_appointmentsService.Cache.Contains(appointment))
+            if (!_appointmentsCacheService.Cache.Contains(appointment))
             {
                 _logger.LogError("This appointment is not in the cache");
                 return Task.FromResult((IList<StaffItemViewModel>) new List<StaffItemViewModel>(0));
@@ -137,7 +137,7 @@ namespace ValsaVio.Core.Services.Appointments
 
             return Task.Run<IList<StaffItemViewModel>>(() =>
             {
-                return _appointmentsService.Cache
+                return _appointmentsCacheService.Cache
                     .Where(next => next.Datum == appointment.Datum && next.IDAppGruppe == appointment.IDAppGruppe && next.IsStaffModel())
                     .OrderBy(next => !next.IsMyAppointment)
                     .ThenByAppointmentTime()
