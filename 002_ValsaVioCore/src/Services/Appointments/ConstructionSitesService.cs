@@ -42,7 +42,7 @@ namespace ValsaVio.Core.Services.Appointments
 
                 // Sites are compared by Datum.Date to the day as passed, so a day with a time part
                 // matches nothing and the list comes back empty.
-                var models = _appointmentsCacheService.Cache
+                var siteGroups = _appointmentsCacheService.Cache
                     .Where(next => next.Datum.Date == day && next.IsConstructionSiteModel())
                     .GroupBy(next => next.PrjDescr)
                     .OrderBy(next => next.Key)
@@ -57,14 +57,14 @@ namespace ValsaVio.Core.Services.Appointments
 
                 // Capacity is one header per group plus all items; with 5 sites and 2 notes in two
                 // groups that is 2 + 7 = 9.
-                var items = new List<IMvxViewModel>(models.Count() + models.Sum(next => next.Count()));
-                foreach (var groupByModelsByStatus in models)
+                var items = new List<IMvxViewModel>(siteGroups.Count() + siteGroups.Sum(next => next.Count()));
+                foreach (var siteGroup in siteGroups)
                 {
                     // The header is loaded from the first item's model of the group, which also
                     // fixes whether it is the note header or the site header.
                     items.Add((ConstructionSiteGroupViewModel)
-                              _viewModelLoader.LoadViewModel(new MvxViewModelRequest<ConstructionSiteGroupViewModel>(), groupByModelsByStatus.First().Model, null));
-                    items.AddRange(groupByModelsByStatus);
+                              _viewModelLoader.LoadViewModel(new MvxViewModelRequest<ConstructionSiteGroupViewModel>(), siteGroup.First().Model, null));
+                    items.AddRange(siteGroup);
                 }
 
                 return new ApiClientResponse<IEnumerable<IMvxViewModel>, string>(items);

@@ -89,11 +89,11 @@ namespace ValsaVio.Core.Services.Appointments
                 // The weekly load fills the cache that is read here; this selection is lazy and
                 // only runs when the grouping enumerates it. Entries are compared by calendar date
                 // only, so any time part in the requested day makes nothing match.
-                var absences = _appointmentsCacheService.Cache
+                var staffItems = _appointmentsCacheService.Cache
                     .Where(next => next.Datum.Date == day && next.IsStaffModel())
                     .Select(next => (StaffItemViewModel)_viewModelLoader.LoadViewModel(new MvxViewModelRequest<StaffItemViewModel>(), next, null, null));
 
-                return new ApiClientResponse<IEnumerable<IMvxViewModel>, string>(GetGroupedStaffData(absences));
+                return new ApiClientResponse<IEnumerable<IMvxViewModel>, string>(GetGroupedStaffData(staffItems));
             });
         }
         
@@ -146,11 +146,11 @@ namespace ValsaVio.Core.Services.Appointments
             });
         }
 
-        private List<IMvxViewModel> GetGroupedStaffData(IEnumerable<StaffItemViewModel> absences)
+        private List<IMvxViewModel> GetGroupedStaffData(IEnumerable<StaffItemViewModel> staffItems)
         {
             // Groups are keyed by the model's grouping anchor and sorted by that key; items keep
             // their incoming order within a group.
-            var groups = absences
+            var groups = staffItems
                 .GroupBy(next => next.Model.GetGroupingAnchor())
                 .OrderBy(next => next.Key);
 
@@ -158,12 +158,12 @@ namespace ValsaVio.Core.Services.Appointments
             // enumerated here and again in the loop, so the group projection runs each time.
             var results = new List<IMvxViewModel>(groups.Count() + groups.Sum(next => next.Count()));
 
-            foreach (var item in groups)
+            foreach (var group in groups)
             {
                 // Each group gets a heading view model built from its first item's model, then the
                 // group's items follow, giving a flat list of heading, items, heading, items.
-                results.Add((StaffGroupViewModel)_viewModelLoader.LoadViewModel(new MvxViewModelRequest<StaffGroupViewModel>(), item.First().Model, null, null));
-                results.AddRange(item);
+                results.Add((StaffGroupViewModel)_viewModelLoader.LoadViewModel(new MvxViewModelRequest<StaffGroupViewModel>(), group.First().Model, null, null));
+                results.AddRange(group);
             }
 
             return results;
