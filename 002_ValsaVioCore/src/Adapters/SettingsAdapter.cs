@@ -15,7 +15,7 @@ namespace ValsaVio.Core.Adapters
         private readonly IInMemorySettings _inMemorySettings;
         private readonly ISecureStorage _secureStorage;
 
-        private IPreferences Settings => UsePermanentSettings ? _persistentSettings : (IPreferences)_inMemorySettings;
+        private IPreferences Settings => UsePermanentSettings ? _persistentSettings : _inMemorySettings;
 
         public bool UsePermanentSettings { get; set; }
 

@@ -53,9 +53,6 @@ namespace ValsaVio.Core.Services.Appointments
             CultureInfo cultureInfo = localeAdapter.CurrentCultureInfo;
             _dateTimeFormat = cultureInfo.DateTimeFormat;
             _calendar = cultureInfo.Calendar;
-
-            _cache = new ConcurrentDictionary<int, IList<AppointmentModel>>();
-            _refreshingSemaphore = new SemaphoreSlim(1);
         }
 
         /// <summary>
@@ -94,7 +91,7 @@ namespace ValsaVio.Core.Services.Appointments
                 // message.
                 return getAppointmentsResponse.StatusCode != ApiStatusCode.OK
                     ? new ApiClientResponse<IList<AppointmentModel>, string>(getAppointmentsResponse.StatusMessage)
-                    : new ApiClientResponse<IList<AppointmentModel>, string>((IList<AppointmentModel>)getAppointmentsResponse.Appointments);
+                    : new ApiClientResponse<IList<AppointmentModel>, string>(getAppointmentsResponse.Appointments);
             }
             catch (Exception exception)
             {
