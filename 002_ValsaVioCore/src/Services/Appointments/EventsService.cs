@@ -39,15 +39,13 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // Datum is compared exactly, time included, so only events whose Datum equals the
                 // appointment's match; the list is ordered by appointment time.
-                var events = _appointmentsCacheService.Cache
+                return _appointmentsCacheService.Cache
                     .Where(next => next.AuftrNr == appointment.AuftrNr
                                    && next.Datum == appointment.Datum
                                    && next.IsEventModel())
                     .OrderByAppointmentTime()
                     .Select(next => (EventItemViewModel) _viewModelLoader.LoadViewModel(new MvxViewModelRequest<EventItemViewModel>(), next, null))
                     .ToList();
-
-                return events;
             });
         }
 
@@ -71,15 +69,13 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // Events here are matched by group and date only, so one group can gather events
                 // from several orders.
-                var events = _appointmentsCacheService.Cache
+                return _appointmentsCacheService.Cache
                     .Where(next => next.Datum == appointment.Datum
                                    && next.IDAppGruppe == appointment.IDAppGruppe
                                    && next.IsEventModel())
                     .OrderByAppointmentTime()
                     .Select(next => (EventItemViewModel) _viewModelLoader.LoadViewModel(new MvxViewModelRequest<EventItemViewModel>(), next, null))
                     .ToList();
-
-                return events;
             });
         }
     }

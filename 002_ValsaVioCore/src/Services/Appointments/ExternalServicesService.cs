@@ -42,15 +42,13 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // Each match is wrapped in a new item view model through the loader, so every call
                 // returns fresh items, not the ones from a previous call.
-                var externalServices = _appointmentsCacheService.Cache
+                return _appointmentsCacheService.Cache
                     .Where(next => next.AuftrNr == appointment.AuftrNr
                                    && next.Datum == appointment.Datum
                                    && next.IsExternalServiceModel())
                     .OrderByAppointmentTime()
                     .Select(next => (ExternalServiceItemViewModel) _viewModelLoader.LoadViewModel(new MvxViewModelRequest<ExternalServiceItemViewModel>(), next, null))
                     .ToList();
-
-                return externalServices;
             });
         }
 
@@ -74,15 +72,13 @@ namespace ValsaVio.Core.Services.Appointments
             {
                 // Unlike the per-order lookup, AuftrNr is not compared here, so external services
                 // from every order in the group on that Datum are included.
-                var externalServices = _appointmentsCacheService.Cache
+                return _appointmentsCacheService.Cache
                     .Where(next => next.Datum == appointment.Datum
                                    && next.IDAppGruppe == appointment.IDAppGruppe
                                    && next.IsExternalServiceModel())
                     .OrderByAppointmentTime()
                     .Select(next => (ExternalServiceItemViewModel) _viewModelLoader.LoadViewModel(new MvxViewModelRequest<ExternalServiceItemViewModel>(), next, null))
                     .ToList();
-
-                return externalServices;
             });
         }
     }
