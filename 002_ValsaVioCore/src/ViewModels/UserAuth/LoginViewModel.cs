@@ -29,7 +29,7 @@ namespace ValsaVio.Core.ViewModels.UserAuth
         private ICommand _forgotCommand;
 
 
-        private string _email;
+        private string _login;
 
         private string _password;
 
@@ -52,17 +52,17 @@ namespace ValsaVio.Core.ViewModels.UserAuth
             get
             {
                 // MvxCommand with an async lambda: the navigation is not awaited by the command,
-                // and the IsBusy check in RestorePassordAsync is the only guard.
-                return _forgotCommand ??= new MvxCommand(async () => await RestorePassordAsync());
+                // and the IsBusy check in RestorePasswordAsync is the only guard.
+                return _forgotCommand ??= new MvxCommand(async () => await RestorePasswordAsync());
             }
         }
 
         public string Login
         {
-            get { return _email; }
+            get { return _login; }
             set
             {
-                SetProperty(ref _email, value);
+                SetProperty(ref _login, value);
                 // The enabled state depends on Login, Password and IsBusy, so each of their
                 // setters must raise it.
                 RaisePropertyChanged(nameof(IsLoginEnabled));
@@ -176,7 +176,7 @@ namespace ValsaVio.Core.ViewModels.UserAuth
                                                   items.ToArray());
         }
 
-        private Task RestorePassordAsync()
+        private Task RestorePasswordAsync()
         {
             if (IsBusy)
             {

@@ -26,7 +26,7 @@ namespace ValsaVio.Core.ViewModels.UserAuth
 
         private ICommand _restoreCommand;
 
-        private string _email;
+        private string _login;
 
         #region Getters and Setters
 
@@ -40,8 +40,8 @@ namespace ValsaVio.Core.ViewModels.UserAuth
 
         public string Login
         {
-            get { return _email; }
-            set { SetProperty(ref _email, value); }
+            get { return _login; }
+            set { SetProperty(ref _login, value); }
         }
 
         #endregion
@@ -61,7 +61,7 @@ namespace ValsaVio.Core.ViewModels.UserAuth
         {
             // Assigns the field directly, with no change notification, because Prepare runs before
             // the view is bound.
-            _email = parameter;
+            _login = parameter;
         } 
 
         private async Task RestoreAsync()
