@@ -89,9 +89,9 @@ namespace ValsaVio.Core.ViewModels
         {
             if (properties != null)
             {
-                foreach (string p in properties)
+                foreach (string propertyName in properties)
                 {
-                    RaisePropertyChanged(p);
+                    RaisePropertyChanged(propertyName);
                 }
             }
         }

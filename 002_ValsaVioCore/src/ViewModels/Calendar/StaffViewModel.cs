@@ -53,17 +53,17 @@ namespace ValsaVio.Core.ViewModels.Calendar
             _refreshCommand ??= new ExtendedMvxAsyncCommand(() => AddWeeksAsync(_calendarDate.Date, refresh: true));
 
         public ICommand ShowNoteCommand =>
-            _showNoteCommand ??= new ExtendedMvxAsyncCommand<AppointmentsResponseModel.AppointmentModel>(s => NavigateAsync<NoteViewModel, AppointmentsResponseModel.AppointmentModel>(s));
+            _showNoteCommand ??= new ExtendedMvxAsyncCommand<AppointmentsResponseModel.AppointmentModel>(model => NavigateAsync<NoteViewModel, AppointmentsResponseModel.AppointmentModel>(model));
 
         public ICommand ShowStatusCommand =>
-            _showStatusCommand ??= new ExtendedMvxAsyncCommand<AppointmentsResponseModel.AppointmentModel>(s => NavigateAsync<StatusViewModel, AppointmentsResponseModel.AppointmentModel>(s));
+            _showStatusCommand ??= new ExtendedMvxAsyncCommand<AppointmentsResponseModel.AppointmentModel>(model => NavigateAsync<StatusViewModel, AppointmentsResponseModel.AppointmentModel>(model));
 
         /// <summary>
         /// Passes only the item's appointment model, so the employee calendar receives the same
         /// parameter type as the note and status pages.
         /// </summary>
         public ICommand OpenEmployeeCommand =>
-            _openEmployeeCommand ??= new ExtendedMvxAsyncCommand<StaffItemViewModel>(s => NavigateAsync<StaffCalendarViewModel, AppointmentsResponseModel.AppointmentModel>(s.Model));
+            _openEmployeeCommand ??= new ExtendedMvxAsyncCommand<StaffItemViewModel>(item => NavigateAsync<StaffCalendarViewModel, AppointmentsResponseModel.AppointmentModel>(item.Model));
 
         private DateTime _calendarDate;
         public DateTime CalendarDate
@@ -194,16 +194,16 @@ namespace ValsaVio.Core.ViewModels.Calendar
                     i++;
                     continue;
                 }
-                var dataType = group.GroupingAnchor;
+                var groupingAnchor = group.GroupingAnchor;
 
                 // Gather the content in the group
                 var content = new List<StaffItemViewModel>();
                 // A group ends at the first entry that is not a staff item or whose grouping
                 // anchor differs from the header's. For example, header Note followed by three
                 // Note items and then a WorkingHours item gives a group of three.
-                for (i++; i < staffData.Count && staffData[i] is StaffItemViewModel c && c.Model.GetGroupingAnchor() == dataType; i++)
+                for (i++; i < staffData.Count && staffData[i] is StaffItemViewModel staffItem && staffItem.Model.GetGroupingAnchor() == groupingAnchor; i++)
                 {
-                    if (c.Apply(filter)) content.Add(c);
+                    if (staffItem.Apply(filter)) content.Add(staffItem);
                 }
 
                 // Check for results and append them

@@ -148,10 +148,10 @@ namespace ValsaVio.Core.ViewModels.Main
 
                 if (await _seldenorDomainService.IsAppointmentGroupsFeatureAvailableAsync())
                 {
-                    var insertAfterMenuItem = _menuItems.First(next => next.Type == MainMenuItemViewModel.Types.Settings);
+                    var settingsMenuItem = _menuItems.First(next => next.Type == MainMenuItemViewModel.Types.Settings);
                     // Inserting at the Settings index places Groups just before Settings, keeping
                     // Settings last.
-                    _menuItems.Insert(_menuItems.IndexOf(insertAfterMenuItem), new MainMenuItemViewModel(LocaleAdapter, DeviceInfoAdapter, MainMenuItemViewModel.Types.Groups));
+                    _menuItems.Insert(_menuItems.IndexOf(settingsMenuItem), new MainMenuItemViewModel(LocaleAdapter, DeviceInfoAdapter, MainMenuItemViewModel.Types.Groups));
                 }
             }
         }
