@@ -44,8 +44,8 @@ namespace ValsaVio.Core.Services.Appointments
                 _logger.LogDebug("Cache contains {0} appointment(s)", requestResult.Data);
                 // Matches only when day has no time part, because it is compared with the
                 // appointment's date at midnight.
-                var cache = _appointmentsCacheService.Cache.Where(next => next.Datum.Date == day && next.IsAbsenceModel());
-                var absenceItems = cache.Select(next => _viewModelLoader.LoadViewModel(new MvxViewModelRequest<AbsenceViewModel>(), next, null, null) as AbsenceViewModel);
+                var absences = _appointmentsCacheService.Cache.Where(next => next.Datum.Date == day && next.IsAbsenceModel());
+                var absenceItems = absences.Select(next => _viewModelLoader.LoadViewModel(new MvxViewModelRequest<AbsenceViewModel>(), next, null, null) as AbsenceViewModel);
                 // Groups by LSTA so each group becomes one header plus its items, in ascending key
                 // order.
                 var absenceGroups = absenceItems.GroupBy(next => next.Model.LSTA).OrderBy(next => next.Key);

@@ -44,10 +44,10 @@ namespace ValsaVio.Core.Services.Appointments
 
                 _logger.LogDebug("Cache contains {0} appointment(s)", requestResult.Data);
                 // Filters across every cached week, not only the week of day.
-                var cache = _appointmentsCacheService.Cache.Where(next => next.IsMyAppointment);
+                var myAppointments = _appointmentsCacheService.Cache.Where(next => next.IsMyAppointment);
                 // The sequence is lazy, so the view models are created when the caller enumerates
                 // it.
-                var result = cache.Select(next => _viewModelLoader.LoadViewModel(new MvxViewModelRequest<AppointmentViewModel>(), next, null, null) as AppointmentViewModel);
+                var result = myAppointments.Select(next => _viewModelLoader.LoadViewModel(new MvxViewModelRequest<AppointmentViewModel>(), next, null, null) as AppointmentViewModel);
 
                 return new ApiClientResponse<IEnumerable<AppointmentViewModel>, string>(result);
             });
