@@ -13,12 +13,12 @@ namespace ValsaVio.Core.Localization
         private readonly ResourceManager _resourceManager;
         private readonly CultureInfo _cultureInfo;
 
-        public LocalizedResources(ILocaleAdapter localizeAdapter)
+        public LocalizedResources(ILocaleAdapter localeAdapter)
         {
             _resourceManager = new ResourceManager(ResourceId, typeof(LocalizedResources).GetTypeInfo().Assembly);
             // The culture is captured once here; later changes to the adapter's culture are not
             // picked up by this instance.
-            _cultureInfo = localizeAdapter.CurrentCultureInfo;
+            _cultureInfo = localeAdapter.CurrentCultureInfo;
         }
 
         public string this[string key]

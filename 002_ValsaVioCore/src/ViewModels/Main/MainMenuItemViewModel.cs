@@ -114,9 +114,9 @@ namespace ValsaVio.Core.ViewModels.Main
             }
         }
 
-        public MainMenuItemViewModel(ILocaleAdapter localizeAdapter,
+        public MainMenuItemViewModel(ILocaleAdapter localeAdapter,
             IDeviceInfoAdapter deviceInfoAdapter, Types type)
-            : base(localizeAdapter, deviceInfoAdapter)
+            : base(localeAdapter, deviceInfoAdapter)
         {
             _type = type;
         }

@@ -40,11 +40,11 @@ namespace ValsaVio.Core.ViewModels.Main
 
         private IMvxCommand _refreshMenuCommand;
 
-        public MainMenuViewModel(ILocaleAdapter localizeAdapter,
+        public MainMenuViewModel(ILocaleAdapter localeAdapter,
             IDeviceInfoAdapter deviceInfoAdapter, IExtendedUserDialogs dialogs,
             IMvxNavigationService navigationService, ILoggerFactory loggerFactory,
             ISeldenorDomainService seldenorDomainService, ISettingsAdapter settingsAdapter)
-            : base(localizeAdapter, deviceInfoAdapter, dialogs,
+            : base(localeAdapter, deviceInfoAdapter, dialogs,
                   navigationService, loggerFactory)
         {
             _seldenorDomainService = seldenorDomainService;
