@@ -53,9 +53,7 @@ namespace ValsaVio.Core.Services.API
             }
             var queryParams = this.Query.Select(paramFormatter).ToList();
 
-            Uri uri = createUri(queryParams);
-
-            return uri;
+            return createUri(queryParams);
         }
 
         public override string ToString()
@@ -63,19 +61,19 @@ namespace ValsaVio.Core.Services.API
             return this.ToUri().ToString();
         }
 
-        string CreateEncodedParameterFromPair(KeyValuePair<string, string> p)
+        string CreateEncodedParameterFromPair(KeyValuePair<string, string> pair)
         {
-            return string.Format("{0}={1}", p.Key, HttpUtility.UrlEncode(p.Value));
+            return string.Format("{0}={1}", pair.Key, HttpUtility.UrlEncode(pair.Value));
         }
 
-        string CreateEscapedParameterFromPair(KeyValuePair<string, string> p)
+        string CreateEscapedParameterFromPair(KeyValuePair<string, string> pair)
         {
-            return string.Format("{0}={1}", p.Key, Uri.EscapeUriString(p.Value));
+            return string.Format("{0}={1}", pair.Key, Uri.EscapeUriString(pair.Value));
         }
 
-        string CreateEscapedDataParameterFromPair(KeyValuePair<string, string> p)
+        string CreateEscapedDataParameterFromPair(KeyValuePair<string, string> pair)
         {
-            return string.Format("{0}={1}", p.Key, Uri.EscapeDataString(p.Value));
+            return string.Format("{0}={1}", pair.Key, Uri.EscapeDataString(pair.Value));
         }
 
         Uri CreateEncodedUri(IList<string> queryParams)
@@ -104,19 +102,17 @@ namespace ValsaVio.Core.Services.API
                     throw new NotSupportedException($"Service {ServiceVersion} is not supported");
             }
 
-            var u = new UriBuilder(url)
+            var uriBuilder = new UriBuilder(url)
             {
                 Query = string.Join("&", queryParams)
             };
 
-            Uri uri = u.Uri;
-
-            return uri;
+            return uriBuilder.Uri;
         }
 
-        string CreateUnencodedParameterFromPair(KeyValuePair<string, string> p)
+        string CreateUnencodedParameterFromPair(KeyValuePair<string, string> pair)
         {
-            return p.Key + "=" + p.Value;
+            return pair.Key + "=" + pair.Value;
         }
 
         Uri CreateUnencodedUri(IList<string> queryParams)
@@ -165,9 +161,7 @@ namespace ValsaVio.Core.Services.API
                 }
             }
 
-            Uri url = new Uri(buffer.ToString());
-
-            return url;
+            return new Uri(buffer.ToString());
         }
     }
 }

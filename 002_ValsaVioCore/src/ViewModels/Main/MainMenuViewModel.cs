@@ -40,11 +40,11 @@ namespace ValsaVio.Core.ViewModels.Main
 
         private IMvxCommand _refreshMenuCommand;
 
-        public MainMenuViewModel(ILocaleAdapter localizeAdapter,
+        public MainMenuViewModel(ILocaleAdapter localeAdapter,
             IDeviceInfoAdapter deviceInfoAdapter, IExtendedUserDialogs dialogs,
             IMvxNavigationService navigationService, ILoggerFactory loggerFactory,
             ISeldenorDomainService seldenorDomainService, ISettingsAdapter settingsAdapter)
-            : base(localizeAdapter, deviceInfoAdapter, dialogs,
+            : base(localeAdapter, deviceInfoAdapter, dialogs,
                   navigationService, loggerFactory)
         {
             _seldenorDomainService = seldenorDomainService;
@@ -148,10 +148,10 @@ namespace ValsaVio.Core.ViewModels.Main
 
                 if (await _seldenorDomainService.IsAppointmentGroupsFeatureAvailableAsync())
                 {
-                    var insertAfterMenuItem = _menuItems.First(next => next.Type == MainMenuItemViewModel.Types.Settings);
+                    var settingsMenuItem = _menuItems.First(next => next.Type == MainMenuItemViewModel.Types.Settings);
                     // Inserting at the Settings index places Groups just before Settings, keeping
                     // Settings last.
-                    _menuItems.Insert(_menuItems.IndexOf(insertAfterMenuItem), new MainMenuItemViewModel(LocaleAdapter, DeviceInfoAdapter, MainMenuItemViewModel.Types.Groups));
+                    _menuItems.Insert(_menuItems.IndexOf(settingsMenuItem), new MainMenuItemViewModel(LocaleAdapter, DeviceInfoAdapter, MainMenuItemViewModel.Types.Groups));
                 }
             }
         }
