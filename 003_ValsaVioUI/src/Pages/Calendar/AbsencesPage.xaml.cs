@@ -26,8 +26,9 @@ namespace ValsaVio.UI.Pages.Calendar
             InitializeComponent();
         }
 
-        // The group header is .3's title cell; the absence row is .4's r, which resolves its
-        // resources through parentValues (the page carries them once InitializeComponent ran).
+        // The group header is the title cell of AbsencesPage.GroupCell; the absence row is r of
+        // AbsencesPage.AbsenceCell, which resolves its resources through parentValues (the page
+        // carries them once InitializeComponent ran).
         private object LoadAbsenceGroupDataTemplate() => CreateTitleCellTemplate().CreateContent();
 
         private object LoadAbsenceDataTemplate() => new r { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
