@@ -13,7 +13,7 @@ namespace ValsaVio.UI.Pages.Calendar
 {
     public partial class AbsencesPage : MvxContentPage<AbsencesViewModel>, IAppLifecycleObserver
     {
-        internal sealed partial class r
+        internal sealed partial class AbsenceTemplateLoader
         {
             internal object LoadDataTemplate()
             {

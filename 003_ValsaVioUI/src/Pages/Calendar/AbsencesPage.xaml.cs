@@ -26,14 +26,14 @@ namespace ValsaVio.UI.Pages.Calendar
             InitializeComponent();
         }
 
-        // The group header is the title cell of AbsencesPage.GroupCell; the absence row is r of
-        // AbsencesPage.AbsenceCell, which resolves its resources through parentValues (the page
-        // carries them once InitializeComponent ran).
+        // The group header is the title cell of AbsencesPage.GroupCell; the absence row is built by
+        // AbsenceTemplateLoader in AbsencesPage.AbsenceCell, which resolves its resources through
+        // parentValues (the page carries them once InitializeComponent ran).
         private object LoadAbsenceGroupDataTemplate() => CreateTitleCellTemplate().CreateContent();
 
-        private object LoadAbsenceDataTemplate() => new r { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadAbsenceDataTemplate() => new AbsenceTemplateLoader { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
 
-        internal sealed partial class r
+        internal sealed partial class AbsenceTemplateLoader
         {
             internal object[] parentValues;
             internal AbsencesPage root;

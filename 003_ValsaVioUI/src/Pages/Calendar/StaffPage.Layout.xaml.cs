@@ -239,7 +239,7 @@ namespace ValsaVio.UI.Pages.Calendar
 
             internal object LoadDataTemplate()
             {
-                var cell = (ViewCell)new AbsencesPage.r { parentValues = parentValues }.LoadDataTemplate();
+                var cell = (ViewCell)new AbsencesPage.AbsenceTemplateLoader { parentValues = parentValues }.LoadDataTemplate();
                 var nameLabel = (Label)((Grid)cell.View).Children[1];
                 nameLabel.RemoveBinding(Label.TextProperty);
 
