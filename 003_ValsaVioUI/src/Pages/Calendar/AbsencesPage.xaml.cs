@@ -72,19 +72,19 @@ namespace ValsaVio.UI.Pages.Calendar
             // The first delegate is the iOS value and the second the Android one, so iOS always
             // offsets by 100 while Android uses 100 in landscape (width > height) and 137 in
             // portrait; the chosen Func is invoked at once.
-            var topOrientation = this.OnPlatform<Func<int>>(() => 100, () => _lastWidth > _lastHeight ? 100 : 137)();
+            var calendarHeaderHeight = this.OnPlatform<Func<int>>(() => 100, () => _lastWidth > _lastHeight ? 100 : 137)();
 
 
             AbsoluteLayout.SetLayoutFlags(boxView, AbsoluteLayoutFlags.None);
             // Each view starts at the offset and fills the rest of the height, e.g. 640 − 137 =
             // 503 in portrait.
-            AbsoluteLayout.SetLayoutBounds(boxView, new Rectangle(0, topOrientation, _lastWidth, _lastHeight - topOrientation));
+            AbsoluteLayout.SetLayoutBounds(boxView, new Rectangle(0, calendarHeaderHeight, _lastWidth, _lastHeight - calendarHeaderHeight));
 
             AbsoluteLayout.SetLayoutFlags(listView, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(listView, new Rectangle(0, topOrientation, _lastWidth, _lastHeight - topOrientation));
+            AbsoluteLayout.SetLayoutBounds(listView, new Rectangle(0, calendarHeaderHeight, _lastWidth, _lastHeight - calendarHeaderHeight));
 
             AbsoluteLayout.SetLayoutFlags(formNoData, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(formNoData, new Rectangle(0, topOrientation, _lastWidth, _lastHeight - topOrientation));
+            AbsoluteLayout.SetLayoutBounds(formNoData, new Rectangle(0, calendarHeaderHeight, _lastWidth, _lastHeight - calendarHeaderHeight));
 
             var adapter = ViewModel.DeviceInfoAdapter;
             var insets = adapter.SafeAreaInsets;

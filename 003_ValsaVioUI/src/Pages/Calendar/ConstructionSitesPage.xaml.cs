@@ -78,27 +78,27 @@ namespace ValsaVio.UI.Pages.Calendar
             _lastWidth = width;
             _lastHeight = height;
 
-            int visibleHeight = 44;
+            int searchBarHeight = 44;
             // The calendar fills everything below the 44-unit search bar, but its header strip is
-            // left visible: list, cover and no-data form start lower, at searchBarHeight + 44
-            // (e.g. 144, or 181 on the second platform in portrait), hiding the calendar's empty
-            // day view.
-            int searchBarHeight = this.OnPlatform<Func<int>>(() => 100, () => _lastWidth > _lastHeight ? 100 : 137)();
+            // left visible: list, cover and no-data form start lower, at calendarHeaderHeight +
+            // 44 (e.g. 144, or 181 on the second platform in portrait), hiding the calendar's
+            // empty day view.
+            int calendarHeaderHeight = this.OnPlatform<Func<int>>(() => 100, () => _lastWidth > _lastHeight ? 100 : 137)();
 
             AbsoluteLayout.SetLayoutFlags(searchBar, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(searchBar, new Rectangle(0, 0, _lastWidth, visibleHeight));
+            AbsoluteLayout.SetLayoutBounds(searchBar, new Rectangle(0, 0, _lastWidth, searchBarHeight));
 
             AbsoluteLayout.SetLayoutFlags(calendar, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(calendar, new Rectangle(0, visibleHeight, _lastWidth, _lastHeight - visibleHeight));
+            AbsoluteLayout.SetLayoutBounds(calendar, new Rectangle(0, searchBarHeight, _lastWidth, _lastHeight - searchBarHeight));
 
             AbsoluteLayout.SetLayoutFlags(boxView, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(boxView, new Rectangle(0, searchBarHeight + visibleHeight, _lastWidth, _lastHeight - searchBarHeight - visibleHeight));
+            AbsoluteLayout.SetLayoutBounds(boxView, new Rectangle(0, calendarHeaderHeight + searchBarHeight, _lastWidth, _lastHeight - calendarHeaderHeight - searchBarHeight));
 
             AbsoluteLayout.SetLayoutFlags(listView, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(listView, new Rectangle(0, searchBarHeight + visibleHeight, _lastWidth, _lastHeight - searchBarHeight - visibleHeight));
+            AbsoluteLayout.SetLayoutBounds(listView, new Rectangle(0, calendarHeaderHeight + searchBarHeight, _lastWidth, _lastHeight - calendarHeaderHeight - searchBarHeight));
 
             AbsoluteLayout.SetLayoutFlags(formNoData, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(formNoData, new Rectangle(0, searchBarHeight + visibleHeight, _lastWidth, _lastHeight - searchBarHeight - visibleHeight));
+            AbsoluteLayout.SetLayoutBounds(formNoData, new Rectangle(0, calendarHeaderHeight + searchBarHeight, _lastWidth, _lastHeight - calendarHeaderHeight - searchBarHeight));
 
             // The page turns off the iOS safe area, so only the side insets are applied here,
             // letting the list and hint clear a notch in landscape while the bars stay full width.

@@ -66,29 +66,29 @@ namespace ValsaVio.UI.Pages.Calendar
             
             // informationen: https://docs.microsoft.com/en-us/xamarin/xamarin-forms/user-interface/layouts/absolute-layout#sizing-and-positioning-elements-proportionally
 
-            var y = 44;
+            var searchBarHeight = 44;
 
             // The first delegate is used on iOS and the second on Android, where the header is
-            // taller in portrait (137) than in landscape (100). With y = 44 and a height of 800 in
-            // portrait, the list starts at 181 and is 619 high.
-            var searchbarHeight = this.OnPlatform<Func<int>>(() => 100, () => _lastWidth > _lastHeight ? 100 : 137)();
+            // taller in portrait (137) than in landscape (100). With a search bar 44 high and a
+            // height of 800 in portrait, the list starts at 181 and is 619 high.
+            var calendarHeaderHeight = this.OnPlatform<Func<int>>(() => 100, () => _lastWidth > _lastHeight ? 100 : 137)();
 
             AbsoluteLayout.SetLayoutFlags(searchBar, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(searchBar, new Rectangle(0, 0, _lastWidth, y));
+            AbsoluteLayout.SetLayoutBounds(searchBar, new Rectangle(0, 0, _lastWidth, searchBarHeight));
 
             AbsoluteLayout.SetLayoutFlags(calendar, AbsoluteLayoutFlags.None);
             // The calendar fills everything below the search bar; the list, its backdrop and the
             // empty-state form are laid over its lower part.
-            AbsoluteLayout.SetLayoutBounds(calendar, new Rectangle(0, y, _lastWidth, _lastHeight -  y));
+            AbsoluteLayout.SetLayoutBounds(calendar, new Rectangle(0, searchBarHeight, _lastWidth, _lastHeight -  searchBarHeight));
 
             AbsoluteLayout.SetLayoutFlags(boxView, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(boxView, new Rectangle(0, searchbarHeight + y, _lastWidth, _lastHeight - searchbarHeight - y));
+            AbsoluteLayout.SetLayoutBounds(boxView, new Rectangle(0, calendarHeaderHeight + searchBarHeight, _lastWidth, _lastHeight - calendarHeaderHeight - searchBarHeight));
 
             AbsoluteLayout.SetLayoutFlags(listView, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(listView, new Rectangle(0, searchbarHeight + y, _lastWidth, _lastHeight - searchbarHeight - y));
+            AbsoluteLayout.SetLayoutBounds(listView, new Rectangle(0, calendarHeaderHeight + searchBarHeight, _lastWidth, _lastHeight - calendarHeaderHeight - searchBarHeight));
 
             AbsoluteLayout.SetLayoutFlags(formNoData, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(formNoData, new Rectangle(0, searchbarHeight + y, _lastWidth, _lastHeight - searchbarHeight - y));
+            AbsoluteLayout.SetLayoutBounds(formNoData, new Rectangle(0, calendarHeaderHeight + searchBarHeight, _lastWidth, _lastHeight - calendarHeaderHeight - searchBarHeight));
 
             var newInsets = ViewModel.DeviceInfoAdapter.SafeAreaInsets;
 
