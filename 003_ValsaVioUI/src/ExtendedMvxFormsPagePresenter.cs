@@ -94,7 +94,7 @@ namespace ValsaVio.UI
             }
 
             // Priority to navigation[pop] over popup[dismiss].
-            if ((FormsApplication.MainPage.Navigation.ModalStack.LastOrDefault() as NavigationPage) is NavigationPage page && page.Navigation.NavigationStack.Count > 1)
+            if (FormsApplication.MainPage.Navigation.ModalStack.LastOrDefault() is NavigationPage page && page.Navigation.NavigationStack.Count > 1)
             {
                 await page.Navigation.PopAsync();
             }

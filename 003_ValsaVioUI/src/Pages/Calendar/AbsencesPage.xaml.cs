@@ -86,8 +86,7 @@ namespace ValsaVio.UI.Pages.Calendar
             AbsoluteLayout.SetLayoutFlags(formNoData, AbsoluteLayoutFlags.None);
             AbsoluteLayout.SetLayoutBounds(formNoData, new Rectangle(0, calendarHeaderHeight, _lastWidth, _lastHeight - calendarHeaderHeight));
 
-            var adapter = ViewModel.DeviceInfoAdapter;
-            var insets = adapter.SafeAreaInsets;
+            var insets = ViewModel.DeviceInfoAdapter.SafeAreaInsets;
 
             // Only the horizontal safe-area insets are applied; the vertical space is already
             // handled by the offset.

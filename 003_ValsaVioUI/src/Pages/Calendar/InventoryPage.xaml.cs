@@ -254,12 +254,10 @@ namespace ValsaVio.UI.Pages.Calendar
                 return;
             }
 
-            var sender1 = (ListView)sender;
-
             // Selection is kept before clearing because clearing raises ItemSelected again with
             // null, which the null check above skips; clearing lets the same item be picked again.
             object selectedItem = e.SelectedItem;
-            sender1.SelectedItem = null;
+            ((ListView)sender).SelectedItem = null;
 
             if (selectedItem is InventoryItemViewModel viewModel)
             {
