@@ -20,14 +20,14 @@ namespace ValsaVio.UI.ValueConverters
         {
             // Appointments are tested first. Because of covariance, a sequence of a derived
             // view-model type matches the first check it is assignable to.
-            if (value is IEnumerable<AppointmentViewModel> ac)
+            if (value is IEnumerable<AppointmentViewModel> appointments)
             {
-                return ac.Select(next => ExtendedAppointment<AppointmentViewModel>.Create(next)).ToList();
+                return appointments.Select(next => ExtendedAppointment<AppointmentViewModel>.Create(next)).ToList();
             }
 
-            if (value is IEnumerable<InventoryItemViewModel> ic)
+            if (value is IEnumerable<InventoryItemViewModel> inventoryItems)
             {
-                return ic.Select(next => ExtendedAppointment<InventoryItemViewModel>.Create(next)).ToList();
+                return inventoryItems.Select(next => ExtendedAppointment<InventoryItemViewModel>.Create(next)).ToList();
             }
 
             if (value == null)

@@ -119,9 +119,9 @@ namespace ValsaVio.UI.Pages.Calendar
 
             // The selection is captured before it is cleared, because clearing re-raises this
             // event with null and lets the same row be tapped again.
-            object obj = e.SelectedItem;
+            var selectedItem = e.SelectedItem;
             ((ListView)sender).SelectedItem = null;
-            if (obj is ConstructionSiteItemViewModel item)
+            if (selectedItem is ConstructionSiteItemViewModel item)
             {
                 ViewModel.OpenDetailsCommand.Execute(item);
             }
