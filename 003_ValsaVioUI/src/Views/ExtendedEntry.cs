@@ -76,7 +76,7 @@ namespace ValsaVio.UI.Views
         {
             add
             {
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     base.Focused += value;
                 }
@@ -87,7 +87,7 @@ namespace ValsaVio.UI.Views
             }
             remove
             {
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     base.Focused -= value;
                 }
@@ -103,7 +103,7 @@ namespace ValsaVio.UI.Views
         {
             add
             {
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     base.Unfocused += value;
                 }
@@ -114,7 +114,7 @@ namespace ValsaVio.UI.Views
             }
             remove
             {
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     base.Unfocused -= value;
                 }
@@ -141,7 +141,7 @@ namespace ValsaVio.UI.Views
         {
             get
             {
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     return base.IsFocused;
                 }
@@ -151,7 +151,7 @@ namespace ValsaVio.UI.Views
             }
             set
             {
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     // On iOS, only SetIsFocusedProperty may change the value.
                     throw new InvalidOperationException("Setting IsFocused directly is not supported on iOS");
@@ -237,7 +237,7 @@ namespace ValsaVio.UI.Views
         {
             add
             {
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     base.Completed += value;
                 }
@@ -248,7 +248,7 @@ namespace ValsaVio.UI.Views
             }
             remove
             {
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     base.Completed -= value;
                 }
