@@ -33,11 +33,9 @@ namespace ValsaVio.UI.Pages.Calendar
                     FontSize = GetResource<double>("FontSizeSmall")
                 };
 
-                // This size is a literal 12 while the matching "To" minutes use the FontSizeSmall
-                // resource, so the two halves can differ if that resource changes.
                 var fromMinutes = new Span
                 {
-                    FontSize = 12d
+                    FontSize = GetResource<double>("FontSizeSmall")
                 };
                 fromMinutes.SetBinding(Span.TextProperty, new Binding("From", stringFormat: "{0:mm}"));
                 fromMinutes.SetBinding(Span.FontAttributesProperty, CreateFixBinding());
