@@ -26,13 +26,14 @@ namespace ValsaVio.UI.Pages.Calendar
             InitializeComponent();
         }
 
-        // The group header is .3's title cell; the absence row is .4's r, which resolves its
-        // resources through parentValues (the page carries them once InitializeComponent ran).
+        // The group header is the title cell of AbsencesPage.GroupCell; the absence row is built by
+        // AbsenceTemplateLoader in AbsencesPage.AbsenceCell, which resolves its resources through
+        // parentValues (the page carries them once InitializeComponent ran).
         private object LoadAbsenceGroupDataTemplate() => CreateTitleCellTemplate().CreateContent();
 
-        private object LoadAbsenceDataTemplate() => new r { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadAbsenceDataTemplate() => new AbsenceTemplateLoader { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
 
-        internal sealed partial class r
+        internal sealed partial class AbsenceTemplateLoader
         {
             internal object[] parentValues;
             internal AbsencesPage root;
@@ -71,22 +72,21 @@ namespace ValsaVio.UI.Pages.Calendar
             // The first delegate is the iOS value and the second the Android one, so iOS always
             // offsets by 100 while Android uses 100 in landscape (width > height) and 137 in
             // portrait; the chosen Func is invoked at once.
-            var topOrientation = this.OnPlatform<Func<int>>(() => 100, () => _lastWidth > _lastHeight ? 100 : 137)();
+            var calendarHeaderHeight = this.OnPlatform<Func<int>>(() => 100, () => _lastWidth > _lastHeight ? 100 : 137)();
 
 
             AbsoluteLayout.SetLayoutFlags(boxView, AbsoluteLayoutFlags.None);
             // Each view starts at the offset and fills the rest of the height, e.g. 640 − 137 =
             // 503 in portrait.
-            AbsoluteLayout.SetLayoutBounds(boxView, new Rectangle(0, topOrientation, _lastWidth, _lastHeight - topOrientation));
+            AbsoluteLayout.SetLayoutBounds(boxView, new Rectangle(0, calendarHeaderHeight, _lastWidth, _lastHeight - calendarHeaderHeight));
 
             AbsoluteLayout.SetLayoutFlags(listView, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(listView, new Rectangle(0, topOrientation, _lastWidth, _lastHeight - topOrientation));
+            AbsoluteLayout.SetLayoutBounds(listView, new Rectangle(0, calendarHeaderHeight, _lastWidth, _lastHeight - calendarHeaderHeight));
 
             AbsoluteLayout.SetLayoutFlags(formNoData, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(formNoData, new Rectangle(0, topOrientation, _lastWidth, _lastHeight - topOrientation));
+            AbsoluteLayout.SetLayoutBounds(formNoData, new Rectangle(0, calendarHeaderHeight, _lastWidth, _lastHeight - calendarHeaderHeight));
 
-            var adapter = ViewModel.DeviceInfoAdapter;
-            var insets = adapter.SafeAreaInsets;
+            var insets = ViewModel.DeviceInfoAdapter.SafeAreaInsets;
 
             // Only the horizontal safe-area insets are applied; the vertical space is already
             // handled by the offset.
