@@ -33,7 +33,7 @@ namespace ValsaVio.Core.ViewModels.UserAuth
 
         private string _password;
 
-        private bool _shoudSaveLogin;
+        private bool _shouldSaveLogin;
 
         #region Getters and Setters
 
@@ -79,10 +79,10 @@ namespace ValsaVio.Core.ViewModels.UserAuth
             }
         }
 
-        public bool ShoudSaveLogin
+        public bool ShouldSaveLogin
         {
-            get => _shoudSaveLogin;
-            set => SetProperty(ref _shoudSaveLogin, value);
+            get => _shouldSaveLogin;
+            set => SetProperty(ref _shouldSaveLogin, value);
         }
 
         public override bool IsBusy
@@ -113,7 +113,7 @@ namespace ValsaVio.Core.ViewModels.UserAuth
             _userAuthService = userAuthService;
             _settingsAdapter = settingsAdapter;
 
-            _shoudSaveLogin = true;
+            _shouldSaveLogin = true;
         }
 
         public override Task Initialize()
@@ -123,7 +123,7 @@ namespace ValsaVio.Core.ViewModels.UserAuth
             Login = _settingsAdapter.Login;
             Password = _settingsAdapter.Password;
 
-            ShoudSaveLogin = _settingsAdapter.UsePermanentSettings;
+            ShouldSaveLogin = _settingsAdapter.UsePermanentSettings;
             return base.Initialize();
         }
 
@@ -149,7 +149,7 @@ namespace ValsaVio.Core.ViewModels.UserAuth
 
             // Handle_PickDomain is passed as a callback so the service can ask the user to choose
             // when the account belongs to several domains.
-            var (success, errorMessage) = await _userAuthService.LogInAsync(Login, Password, ShoudSaveLogin, Handle_PickDomain);
+            var (success, errorMessage) = await _userAuthService.LogInAsync(Login, Password, ShouldSaveLogin, Handle_PickDomain);
             if (success)
             {
                 await NavigateAsync<MainViewModel>();
