@@ -270,16 +270,16 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    /// <summary>Keeps the EditText and the Entry's Text in step; typing reaches the element through TextChanged.</summary>
-    public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
+    /// <summary>Keeps the EditText and the input view's Text in step; typing reaches the element through TextChanged.</summary>
+    public class InputViewRenderer<TView> : ViewRenderer<TView, FormsEditText> where TView : InputView
     {
-        public EntryRenderer(Context context) : base(context)
+        public InputViewRenderer(Context context) : base(context)
         {
         }
 
         protected virtual FormsEditText CreateNativeControl() => new FormsEditText(Context);
 
-        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<TView> e)
         {
             if (e.NewElement != null && Control == null)
             {
@@ -297,11 +297,11 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == Entry.TextProperty.PropertyName)
+            if (e.PropertyName == InputView.TextProperty.PropertyName)
             {
                 UpdateText();
             }
-            else if (e.PropertyName == Entry.PlaceholderProperty.PropertyName)
+            else if (e.PropertyName == InputView.PlaceholderProperty.PropertyName)
             {
                 Control.Hint = Element.Placeholder;
             }
@@ -319,7 +319,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (Element != null && Element.Text != Control.Text)
             {
-                ((IElementController)Element).SetValueFromRenderer(Entry.TextProperty, Control.Text);
+                ((IElementController)Element).SetValueFromRenderer(InputView.TextProperty, Control.Text);
             }
         }
 
@@ -330,6 +330,13 @@ namespace Xamarin.Forms.Platform.Android
                 Control.TextChanged -= OnControlTextChanged;
             }
             base.Dispose(disposing);
+        }
+    }
+
+    public class EntryRenderer : InputViewRenderer<Entry>
+    {
+        public EntryRenderer(Context context) : base(context)
+        {
         }
     }
 }
